@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cross.Extensions;
-using Sirenix.OdinInspector;
 using UnityEngine;
 
 namespace VehicleDatabase

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// Asset with the dynamics settings of a vehicle (slot 2)
+    /// </summary>
+    public class SerializedSettings : ScriptableObject
+    {
+    }
+}
