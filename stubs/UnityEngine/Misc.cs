@@ -1,0 +1,382 @@
+// Stand-in for Unity's attributes, Resources, Application, Debug, Input, Screen and immediate-mode GUI.
+// Input and Screen hold what the host sets; GUILayout keeps what a frame drew, so the host can print it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public sealed class HideInInspector : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class HeaderAttribute : Attribute
+    {
+        public HeaderAttribute(string header)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class TooltipAttribute : Attribute
+    {
+        public TooltipAttribute(string tooltip)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class RangeAttribute : Attribute
+    {
+        public RangeAttribute(float min, float max)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class SpaceAttribute : Attribute
+    {
+        public SpaceAttribute()
+        {
+        }
+
+        public SpaceAttribute(float height)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class TextAreaAttribute : Attribute
+    {
+        public TextAreaAttribute()
+        {
+        }
+
+        public TextAreaAttribute(int minLines, int maxLines)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class CreateAssetMenuAttribute : Attribute
+    {
+        public string fileName;
+        public string menuName;
+        public int order;
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public RequireComponent(Type type)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DisallowMultipleComponent : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class ContextMenu : Attribute
+    {
+        public ContextMenu(string itemName)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Assets that ship with the project lie in Resources/&lt;path&gt;.asset beside the program: a one-line text
+    /// file naming the asset's type. Load makes one instance of it per path.
+    /// </summary>
+    public static class Resources
+    {
+        private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        public static Object Load(string path)
+        {
+            if (loaded.TryGetValue(path, out Object asset) && asset != null)
+            {
+                return asset;
+            }
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".asset");
+            if (!File.Exists(file))
+            {
+                return null;
+            }
+            string typeName = File.ReadAllText(file).Trim();
+            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null);
+            if (type == null)
+            {
+                return null;
+            }
+            asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type);
+            asset.name = Path.GetFileName(path);
+            loaded[path] = asset;
+            return asset;
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path) as T;
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Object asset = Load(path);
+            return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
+        }
+    }
+
+    public static class Application
+    {
+        public static bool isPlaying = true;
+        public static bool isEditor = false;
+
+        public static string dataPath
+        {
+            get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar); }
+        }
+
+        public static string persistentDataPath
+        {
+            get { return dataPath; }
+        }
+
+        public static void Quit()
+        {
+        }
+    }
+
+    /// <summary>Writes to the console and keeps the messages of the run.</summary>
+    public static class Debug
+    {
+        public static readonly List<string> Messages = new List<string>();
+
+        public static void Log(object message)
+        {
+            Write("", message);
+        }
+
+        public static void Log(object message, Object context)
+        {
+            Write("", message);
+        }
+
+        public static void LogFormat(string format, params object[] args)
+        {
+            Write("", string.Format(format, args));
+        }
+
+        public static void LogWarning(object message)
+        {
+            Write("Warning: ", message);
+        }
+
+        public static void LogWarning(object message, Object context)
+        {
+            Write("Warning: ", message);
+        }
+
+        public static void LogError(object message)
+        {
+            Write("Error: ", message);
+        }
+
+        public static void LogError(object message, Object context)
+        {
+            Write("Error: ", message);
+        }
+
+        public static void LogErrorFormat(string format, params object[] args)
+        {
+            Write("Error: ", string.Format(format, args));
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Write("Exception: ", exception);
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end)
+        {
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
+        {
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir)
+        {
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f)
+        {
+        }
+
+        private static void Write(string level, object message)
+        {
+            string text = level + message;
+            lock (Messages)
+            {
+                Messages.Add(text);
+            }
+            Console.Error.WriteLine(text);
+        }
+    }
+
+    public static class Input
+    {
+        private static readonly HashSet<int> held = new HashSet<int>();
+        private static readonly Dictionary<int, (int frame, bool down)> edges = new Dictionary<int, (int, bool)>();
+
+        public static Vector3 mousePosition { get; set; }
+
+        /// <summary>The host presses or releases a mouse button: Down or Up holds on the next frame.</summary>
+        public static void SetMouseButton(int button, bool isHeld)
+        {
+            if (held.Contains(button) == isHeld)
+            {
+                return;
+            }
+            if (isHeld)
+            {
+                held.Add(button);
+            }
+            else
+            {
+                held.Remove(button);
+            }
+            edges[button] = (Engine.FrameCount + 1, isHeld);
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return held.Contains(button);
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return edges.TryGetValue(button, out var e) && e.down && e.frame == Engine.FrameCount;
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return edges.TryGetValue(button, out var e) && !e.down && e.frame == Engine.FrameCount;
+        }
+
+        internal static void Reset()
+        {
+            held.Clear();
+            edges.Clear();
+            mousePosition = Vector3.zero;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width = 1920;
+        public static int height = 1080;
+    }
+
+    public class GUIStyle
+    {
+        public int fontSize;
+        public bool richText;
+    }
+
+    public class GUISkin
+    {
+        public GUIStyle label = new GUIStyle();
+        public GUIStyle button = new GUIStyle();
+        public GUIStyle box = new GUIStyle();
+    }
+
+    public class GUILayoutOption
+    {
+    }
+
+    public static class GUI
+    {
+        public static GUISkin skin = new GUISkin();
+        public static Color color = Color.white;
+
+        public static void Label(Rect position, string text)
+        {
+            GUILayout.Label(text);
+        }
+
+        public static bool Button(Rect position, string text)
+        {
+            return GUILayout.Button(text);
+        }
+    }
+
+    /// <summary>Keeps the labels and buttons a frame drew; a button the host pressed returns true once.</summary>
+    public static class GUILayout
+    {
+        public static readonly List<string> Drawn = new List<string>();
+        public static readonly List<string> DrawnButtons = new List<string>();
+        private static readonly HashSet<string> pressed = new HashSet<string>();
+
+        /// <summary>The host clicks the button with this text: the next time it is drawn, it returns true.</summary>
+        public static void Press(string buttonText)
+        {
+            pressed.Add(buttonText);
+        }
+
+        internal static void BeginFrame()
+        {
+            Drawn.Clear();
+            DrawnButtons.Clear();
+        }
+
+        internal static void Reset()
+        {
+            BeginFrame();
+            pressed.Clear();
+        }
+
+        public static void Label(string text, params GUILayoutOption[] options)
+        {
+            Drawn.Add(text);
+        }
+
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
+        {
+            Drawn.Add(text);
+        }
+
+        public static void Box(string text, params GUILayoutOption[] options)
+        {
+            Drawn.Add(text);
+        }
+
+        public static bool Button(string text, params GUILayoutOption[] options)
+        {
+            DrawnButtons.Add(text);
+            return pressed.Remove(text);
+        }
+
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+        public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
+        public static void EndVertical() { }
+        public static void BeginHorizontal(params GUILayoutOption[] options) { }
+        public static void EndHorizontal() { }
+        public static void BeginArea(Rect screenRect) { }
+        public static void EndArea() { }
+        public static void Space(float pixels) { }
+        public static void FlexibleSpace() { }
+    }
+}

@@ -1,0 +1,200 @@
+// Stand-in for Unity's physics queries: Physics.Raycast against the enabled BoxColliders of active objects,
+// taken as world axis-aligned boxes; LayerMask over the project's layer table.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        public PhysicMaterial sharedMaterial;
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public Vector3 size = Vector3.one;
+
+        /// <summary>The world axis-aligned box of the collider.</summary>
+        public Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); }
+        }
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh;
+        public bool convex;
+    }
+
+    public class PhysicMaterial : Object
+    {
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin;
+        private Vector3 dir;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            dir = direction.normalized;
+        }
+
+        public Vector3 direction
+        {
+            get { return dir; }
+            set { dir = value.normalized; }
+        }
+
+        public Vector3 GetPoint(float distance)
+        {
+            return origin + dir * distance;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point;
+        public Vector3 normal;
+        public float distance;
+        public Collider collider;
+
+        public Transform transform
+        {
+            get { return collider == null ? null : collider.transform; }
+        }
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~(1 << 2);
+        public const int AllLayers = ~0;
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(origin, direction, out RaycastHit _, maxDistance, layerMask);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
+        {
+            return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        {
+            return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default(RaycastHit);
+            Vector3 dir = direction.normalized;
+            bool found = false;
+            foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!box.enabled || ((1 << box.gameObject.layer) & layerMask) == 0)
+                {
+                    continue;
+                }
+                if (Intersect(origin, dir, box.bounds, out float distance, out Vector3 normal) && distance <= maxDistance && (!found || distance < hitInfo.distance))
+                {
+                    found = true;
+                    hitInfo = new RaycastHit { point = origin + dir * distance, normal = normal, distance = distance, collider = box };
+                }
+            }
+            return found;
+        }
+
+        /// <summary>Slab test of a ray against a box; a ray starting inside hits at distance 0.</summary>
+        private static bool Intersect(Vector3 origin, Vector3 dir, Bounds box, out float distance, out Vector3 normal)
+        {
+            float tMin = 0f, tMax = float.PositiveInfinity;
+            normal = Vector3.zero;
+            Vector3 lo = box.min, hi = box.max;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Mathf.Abs(dir[axis]) < 1e-8f)
+                {
+                    if (origin[axis] < lo[axis] || origin[axis] > hi[axis])
+                    {
+                        distance = 0f;
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (lo[axis] - origin[axis]) / dir[axis];
+                float t2 = (hi[axis] - origin[axis]) / dir[axis];
+                float sign = -1f;
+                if (t1 > t2)
+                {
+                    (t1, t2) = (t2, t1);
+                    sign = 1f;
+                }
+                if (t1 > tMin)
+                {
+                    tMin = t1;
+                    normal = Vector3.zero;
+                    normal[axis] = sign;
+                }
+                tMax = Mathf.Min(tMax, t2);
+                if (tMin > tMax)
+                {
+                    distance = 0f;
+                    return false;
+                }
+            }
+            distance = tMin;
+            return true;
+        }
+    }
+
+    public struct LayerMask
+    {
+        private static readonly Dictionary<string, int> layers = new Dictionary<string, int>
+        {
+            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
+            { "P_Ground", 8 }, { "P_SandTerrain", 9 }, { "P_GroundTerrain", 10 },
+        };
+
+        public int value;
+
+        public static int NameToLayer(string layerName)
+        {
+            return layers.TryGetValue(layerName, out int layer) ? layer : -1;
+        }
+
+        public static string LayerToName(int layer)
+        {
+            return layers.FirstOrDefault(l => l.Value == layer).Key ?? "";
+        }
+
+        public static int GetMask(params string[] layerNames)
+        {
+            return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (mask, l) => mask | (1 << l));
+        }
+
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
+    }
+}
