@@ -80,13 +80,12 @@ namespace TellaDor.Services.FrameRateService
                 // Advances by a fixed step instead of resetting from the current time, so the
                 // windows do not drift.
                 _fpsNextPeriod += FpsMeasurePeriod;
-                // Because of the else branch, one reading can update either the minimum or the
-                // maximum, never both.
+                // One reading may be both a new minimum and a new maximum, as the first one is.
                 if (CurrentFps < _minFps)
                 {
                     _minFps = CurrentFps;
                 }
-                else if (CurrentFps > _maxFps)
+                if (CurrentFps > _maxFps)
                 {
                     _maxFps = CurrentFps;
                 }

@@ -1,5 +1,4 @@
 using AwesomeTechnologies.Vegetation.PersistentStorage;
-using Sirenix.OdinInspector;
 using TellaDor.Services.EnvironmentService;
 using UnityEngine;
 using Assets.tellador.CommonTools.Utils;

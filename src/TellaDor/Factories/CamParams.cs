@@ -1,0 +1,20 @@
+using TellaDor.Configuration;
+using TellaDor.Services;
+
+namespace TellaDor.Factories
+{
+    /// <summary>
+    /// What a logic camera is made with besides its setting.
+    /// </summary>
+    public class CamParams
+    {
+        public IConfiguration Configuration { get; }
+        public IExerciseConfiguration ExerciseConfiguration { get; }
+
+        public CamParams(IConfiguration configuration, IExerciseConfiguration exerciseConfiguration)
+        {
+            Configuration = configuration;
+            ExerciseConfiguration = exerciseConfiguration;
+        }
+    }
+}

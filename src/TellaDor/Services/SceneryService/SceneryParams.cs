@@ -1,0 +1,24 @@
+namespace TellaDor.Services.SceneryService
+{
+    /// <summary>
+    /// The sceneries and their localizations. Both enums run contiguously from zero, as
+    /// ScenesDataSetting assumes.
+    /// </summary>
+    public static class SceneryParams
+    {
+        public enum TScenery
+        {
+            DEFAULT,
+            URBAN,
+            INTERURBAN,
+            HIGHWAY
+        }
+
+        public enum TLocalization
+        {
+            DEFAULT,
+            NORTH,
+            SOUTH
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TellaDor.Services.SceneryService
+{
+    [System.Serializable]
+    public class TrafficSetting : ScenerySetting
+    {
+    }
+}

@@ -1,0 +1,84 @@
+// Stand-in for the simulator's input service (keyboard, wheel and pedal devices): action names map
+// to ids; the host presses an action and its subscribers are called, highest priority first, over a
+// copy of the list, since a handler may unsubscribe itself.
+using System;
+using System.Collections.Generic;
+using TellaDor.Services;
+
+namespace Host
+{
+    public class InputService : HostService, IInputService
+    {
+        public const int Continue = 1;
+        public const int FPSCounter = 458;
+
+        private readonly Dictionary<string, int> _actions = new Dictionary<string, int>
+        {
+            { "Continue", Continue },
+            { "FPSCounter", FPSCounter }
+        };
+
+        private readonly Dictionary<int, List<(Action<InputEventData> onPressed, Priority priority)>> _subscribers =
+            new Dictionary<int, List<(Action<InputEventData> onPressed, Priority priority)>>();
+
+        public InputService(bool ready = true) : base(ready)
+        {
+        }
+
+        /// <summary>
+        /// The id of a named action, -1 for a name the devices do not know.
+        /// </summary>
+        public int GetActionId(string action)
+        {
+            return _actions.TryGetValue(action, out var id) ? id : -1;
+        }
+
+        public void SubscribeButtonPressed(Action<InputEventData> onPressed, int actionId, Priority priority = Priority.LOW)
+        {
+            if (!_subscribers.TryGetValue(actionId, out var list))
+            {
+                list = new List<(Action<InputEventData> onPressed, Priority priority)>();
+                _subscribers.Add(actionId, list);
+            }
+
+            int index = list.FindIndex(s => s.priority < priority);
+            list.Insert(index < 0 ? list.Count : index, (onPressed, priority));
+        }
+
+        public void UnsubscribeButtonPressed(Action<InputEventData> onPressed, int actionId)
+        {
+            if (_subscribers.TryGetValue(actionId, out var list))
+            {
+                int index = list.FindIndex(s => s.onPressed == onPressed);
+                if (index >= 0)
+                {
+                    list.RemoveAt(index);
+                }
+            }
+        }
+
+        public int SubscriberCount(int actionId)
+        {
+            return _subscribers.TryGetValue(actionId, out var list) ? list.Count : 0;
+        }
+
+        public void Press(string action)
+        {
+            Press(GetActionId(action));
+        }
+
+        public void Press(int actionId)
+        {
+            if (!_subscribers.TryGetValue(actionId, out var list))
+            {
+                return;
+            }
+
+            var data = new InputEventData(actionId);
+            foreach (var subscriber in list.ToArray())
+            {
+                subscriber.onPressed(data);
+            }
+        }
+    }
+}
