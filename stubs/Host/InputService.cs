@@ -57,11 +57,6 @@ namespace Host
             }
         }
 
-        public int SubscriberCount(int actionId)
-        {
-            return _subscribers.TryGetValue(actionId, out var list) ? list.Count : 0;
-        }
-
         public void Press(string action)
         {
             Press(GetActionId(action));
