@@ -1,4 +1,3 @@
-using TellaDor.Services.TrainingManager;
 using UnityEngine;
 using Zenject;
 

@@ -1,6 +1,4 @@
-using Cross.Extensions;
 using TellaDor.Management;
-using TellaDor.Services;
 using UnityEngine;
 using Zenject;
 

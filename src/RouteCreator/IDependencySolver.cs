@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace RouteCreator
+{
+    public interface IDependencySolver
+    {
+        T Create<T>(Node parent) where T : Node;
+
+        Canvas GetCanvas();
+    }
+}
