@@ -10,17 +10,34 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    /// <summary>A listener set in the inspector: a target object and the name of its method, serialized.</summary>
+    [Serializable]
+    internal class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+    }
+
     [Serializable]
     public class UnityEvent
     {
         [NonSerialized] private readonly List<UnityAction> listeners = new List<UnityAction>();
+        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
 
+        /// <summary>The persistent listeners first (a clone's point at the clone), then the runtime ones.</summary>
         public void Invoke()
         {
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            {
+                if (call.target != null)
+                {
+                    call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes).Invoke(call.target, null);
+                }
+            }
             foreach (UnityAction listener in listeners.ToArray())
             {
                 listener();
@@ -43,6 +60,22 @@ namespace UnityEngine.Events
             {
                 listener(arg0);
             }
+        }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    /// <summary>The editor's part: wiring a listener in the inspector, so that clones keep it.</summary>
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
+        {
+            unityEvent.m_PersistentCalls.Add(new UnityEngine.Events.PersistentCall
+            {
+                target = (UnityEngine.Object)call.Target,
+                methodName = call.Method.Name,
+            });
         }
     }
 }
