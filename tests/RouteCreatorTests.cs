@@ -41,10 +41,14 @@ public class RouteCreatorTests
         return Object.FindObjectsOfType<EditRoutePanelController>();
     }
 
-    /// <summary>The tree's nodes by name, indented by depth.</summary>
+    /// <summary>The tree's nodes by name, indented by depth; a marker with its sprite.</summary>
     private static List<string> Tree(Node node, string indent = "")
     {
         var names = new List<string> { indent + node.name };
+        if (node is Leaf)
+        {
+            names[0] += " [" + Inspector.Get<LeafUI>(node, "ui").sprite.name + "]";
+        }
         foreach (Transform child in node.transform)
         {
             Node childNode = child.GetComponent<Node>();

@@ -108,19 +108,21 @@ namespace RouteCreator
         protected internal override void Rebuild(RebuildStream rebuildStream)
         {
             base.Rebuild(rebuildStream);
-            // During a rebuild the lane after this one already exists, so the end marker starts as
-            // a remove marker.
-            DrawLastNode(removeNodeSprite);
-            RegisterUpstreamHandler(lastNode, ConfirmRemoveLane);
             int rebuildIndex = rebuildStream.RebuildIndex;
             rebuildIndex = SearchRebuildIndexOfNextLane(rebuildIndex);
             // When no later route point lies on another lane, this is the route's end and the
             // connectors are offered.
             if (rebuildIndex == -1)
             {
+                DrawLastNode(lastNodeSprite);
                 DrawConnectors();
                 return;
             }
+
+            // During a rebuild the lane after this one already exists, so the end marker starts as
+            // a remove marker.
+            DrawLastNode(removeNodeSprite);
+            RegisterUpstreamHandler(lastNode, ConfirmRemoveLane);
 
             RoutePoint routePoint = route[rebuildIndex];
             int laneId = routePoint.laneId;
