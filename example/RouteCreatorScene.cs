@@ -61,31 +61,52 @@ namespace Example
         }
 
         /// <summary>
-        /// The user's session: a start point on lane 0, the connector into lane 1, a cut at lane 1's
-        /// middle point after confirming; then the nearest route point to a place beside the road.
+        /// The user's session: a start point on lane 0, the connector into lane 2, that lane removed
+        /// after confirming, the connector into lane 1 and a cut at its middle point after
+        /// confirming; the tree rebuilt from the route; the nearest route point to a place beside
+        /// the road.
         /// </summary>
         public static Scene Run(TextWriter log)
         {
             Scene scene = Build();
             Engine.RunFrame();
             log.WriteLine("Route creator: " + Object.FindObjectsOfType<LeafUI>().Length + " lane markers offered");
-            foreach (string marker in new[] { "Leaf: Lane: 0 Point: 1", "AlignLeaf: Lane: 1 Point: 0", "Leaf: Lane: 1 Point: 2" })
+            foreach (string marker in new[]
+            {
+                "Leaf: Lane: 0 Point: 1", "AlignLeaf: Lane: 2 Point: 0", "Leaf: Lane: 0 Point: 3", "OK",
+                "AlignLeaf: Lane: 1 Point: 0", "Leaf: Lane: 1 Point: 2", "OK",
+            })
             {
                 log.WriteLine("  click " + marker);
-                Click(marker);
+                if (marker == "OK")
+                {
+                    log.WriteLine("    dialog: " + string.Join(" | ", GUILayout.Drawn));
+                    GUILayout.Press(marker);
+                }
+                else
+                {
+                    Click(marker);
+                }
                 Engine.RunFrame();
+                log.WriteLine("    " + Object.FindObjectsOfType<LeafUI>().Length + " markers");
             }
-            log.WriteLine("  dialog: " + string.Join(" | ", GUILayout.Drawn));
-            GUILayout.Press("OK");
-            Engine.RunFrames(2);
+            Engine.RunFrame();
             log.WriteLine("  drawn: " + string.Join(" | ", GUILayout.Drawn));
             log.WriteLine("  route: " + string.Join(" ", scene.Route.Select(p => p.laneId + ":" + p.pointId)));
+            GUILayout.Press("Close");
+            Engine.RunFrame();
+
+            Object.Destroy(scene.Root.gameObject);
+            Engine.RunFrame();
+            scene.Root = scene.Solver.Create<RootNode>(null);
+            scene.Root.Rebuild();
+            Engine.RunFrame();
+            log.WriteLine("  rebuilt from the route: " + Object.FindObjectsOfType<LeafUI>().Length + " markers");
+
             var nearest = new NNRoute(scene.Route);
             nearest.FindNearest(new Vector3(43f, 0f, 21f));
             log.WriteLine("  nearest to (43, 0, 21): point " + nearest.Index + " = lane " + nearest.NearestPoint.laneId
                 + " point " + nearest.NearestPoint.pointId + ", " + nearest.Distance.ToString("0.00") + " m away");
-            GUILayout.Press("Close");
-            Engine.RunFrame();
             return scene;
         }
 
