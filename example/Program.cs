@@ -17,6 +17,7 @@ namespace Example
 
             Engine.Reset();
             VehicleDatabaseScene.Build(Console.Out);
+            RouteCreatorScene.Run(Console.Out);
             ServicesScene.Build(Console.Out);
 
             Engine.RunSeconds(seconds);

@@ -104,7 +104,8 @@ namespace Example
     {
         private ServicesScene _scene;
         private TextWriter _log;
-        private float _nextReport = 0.5f;
+        private float _pressAt;
+        private float _nextReport;
         private bool _pressed;
         private bool _overlayShown;
 
@@ -112,6 +113,8 @@ namespace Example
         {
             _scene = scene;
             _log = log;
+            _pressAt = Time.time + 1f;
+            _nextReport = Time.time + 0.5f;
 
             var paths = new RemoteFileDownloadPaths();
             foreach (string path in new[] { "Temp/replay_0001.dat", "Temp/telemetry_0001.csv", "Temp/Info.txt" })
@@ -141,7 +144,7 @@ namespace Example
                 _log.WriteLine($"B1 overlay: {string.Join(" | ", GUILayout.Drawn)}");
                 _overlayShown = false;
             }
-            if (!_pressed && Time.time >= 1f)
+            if (!_pressed && Time.time >= _pressAt)
             {
                 _pressed = true;
                 _overlayShown = true;
