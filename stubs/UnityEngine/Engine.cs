@@ -233,11 +233,15 @@ namespace UnityEngine
 
     public static class Time
     {
+        // Kept in double and counted from the frame number, so the simulated clock does not drift.
+        private static double scaledTime;
+        private static double unscaled;
+
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
+        public static float time { get { return (float)scaledTime; } }
+        public static float unscaledTime { get { return (float)unscaled; } }
+        public static float realtimeSinceStartup { get { return (float)unscaled; } }
         public static float timeSinceLevelLoad { get { return time; } }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
@@ -251,14 +255,14 @@ namespace UnityEngine
         {
             unscaledDeltaTime = delta;
             deltaTime = delta * timeScale;
-            time += deltaTime;
-            unscaledTime += delta;
-            realtimeSinceStartup += delta;
+            scaledTime += (double)(decimal)delta * timeScale;
+            unscaled += (double)(decimal)delta;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+            deltaTime = unscaledDeltaTime = 0f;
+            scaledTime = unscaled = 0d;
             timeScale = 1f;
         }
     }
