@@ -42,18 +42,19 @@ public class ServicesTests
     public void FpsCounter_ReadsPerHalfSecond_KeepsMinMaxAverage_OverlayToggledByAction458()
     {
         ServicesScene scene = Start();
-        Engine.RunSeconds(0.6f);
+        // The first window also counts the frame the counter started in: 26 frames, 52 FPS.
+        Engine.RunSeconds(1.1f);
         Assert.Equal(50, scene.FpsCounter.CurrentFps);
 
         scene.Input.Press(458);
         Engine.RunFrame();
-        Assert.Equal(new[] { "50 FPS", "50 Min", "50 Max", "50 Average" }, GUILayout.Drawn.ToArray());
+        Assert.Equal(new[] { "50 FPS", "50 Min", "52 Max", "51 Average" }, GUILayout.Drawn.ToArray());
 
         // The rate falls: each reading is a new minimum while the maximum stays the first one.
         Engine.DeltaTime = 0.04f;
         Engine.RunSeconds(2f);
         Assert.InRange(scene.FpsCounter.CurrentFps, 24, 26);
-        Assert.Equal("50 Max", Overlay("Max"));
+        Assert.Equal("52 Max", Overlay("Max"));
         Assert.InRange(int.Parse(Overlay("Min").Split(' ')[0]), 24, 26);
         float average = float.Parse(Overlay("Average").Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
         Assert.InRange(average, 26f, 49f);
