@@ -26,9 +26,9 @@ namespace RouteCreator
             if (eventData.button != PointerEventData.InputButton.Left) return;
 
             // insert node in point
-            int routeId = int.Parse(gameObject.name.Substring((gameObject.name.Length) - 1));
-            // The route id is the last character of the object name, so only ids 0 to 9 resolve; a
-            // name not ending in a digit throws on int.Parse.
+            int routeId = int.Parse(gameObject.name.Substring(gameObject.name.LastIndexOf('_') + 1));
+            // The route id is what follows the last '_' of the object name ("..._Route_12" gives 12); a
+            // name not ending in a number throws on int.Parse.
             _frManager.insertNodeInPoint(_frManager.getFrcFromRouteId(routeId), eventData.pointerPressRaycast.worldPosition);
             
         }
