@@ -1,4 +1,3 @@
-using NodeCanvas.Tasks.Actions;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
 using TellaDor.SimulatorModes;
@@ -11,7 +10,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 using Zenject;
 using BraveTia.SmartObjects;
-using UnityStandardAssets.CrossPlatformInput;
 using BraveTia.Common.TrafficManager;
 
 namespace RouteCreator
@@ -321,7 +319,7 @@ namespace RouteCreator
                                 spawned.transform.position = routeData.nodes[0].nodePos;
                                 CreatorTemplates.Instantiate(spawned, Mode.Simulation);
                                 _character = new FreeRouteCharacter(
-                                        gameObject: spawned.transform,
+                                        characterTransform: spawned.transform,
                                         settings: _settings);
 
                             });
@@ -713,6 +711,9 @@ namespace RouteCreator
         public void resetRoute()
         {
             _character.speed = Vector3.zero;
+            // Shown while it is placed: a hidden character's renderers are not found, so a reset
+            // route could not be played.
+            _character.gameObject.SetActive(true);
             setCharacterInitRotation();
             // The character stays hidden until play() or playRouteToggle() shows it.
             _character.gameObject.SetActive(false);

@@ -1,7 +1,4 @@
-using Infrastructure;
-using Dorronex.Services;
 using TellaDor.Contexts.Controllers;
-using TellaDor.Management;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
 using System;
@@ -318,6 +315,21 @@ namespace RouteCreator
             }
 
             public TMFRNodeData() { }
+
+            /// <summary>
+            /// A copy of this node data whose settings are its own, through the same XML round trip
+            /// as clone.
+            /// </summary>
+            public object Clone()
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(Settings));
+                using (var ms = new System.IO.MemoryStream())
+                {
+                    serializer.Serialize(ms, _settings);
+                    ms.Position = 0;
+                    return new TMFRNodeData { _settings = (Settings)serializer.Deserialize(ms), _parentClassRef = _parentClassRef };
+                }
+            }
 
             /// <summary>
             /// A deep copy through an XML round trip, so the clone shares no settings object with

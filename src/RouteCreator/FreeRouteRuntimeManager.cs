@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Zenject;
 
 namespace RouteCreator
 {
@@ -11,6 +12,9 @@ namespace RouteCreator
 
         public List<FreeRouteController> _freeRoutesList;
         public Dictionary<string,FreeRouteController> _freeRoutes;
+
+        [Inject]
+        private DiContainer _container;
 
         public bool startFreeRoutes
         {
@@ -30,6 +34,14 @@ namespace RouteCreator
             int onGroundTerrainLayer = 1 << LayerMask.NameToLayer("P_GroundTerrain");
             groundLayerMask = onTrainLayer | onTrainInsideLayer | onGroundTerrainLayer;
 
+            // The exercise's routes are rebuilt as the editor rebuilds them and registered by name.
+            foreach (FreeRouteController route in _freeRoutesList)
+            {
+                _container.Inject(route);
+                route.Initialize();
+                route.rebuild();
+                _freeRoutes[route.routeData.name] = route;
+            }
         }
 
         void Update()
@@ -106,16 +118,25 @@ namespace RouteCreator
 
         public bool entityHasLights(string prefabName)
         {
-            return false;
+            // Only vehicles other than bicycles carry lights.
+            return _freeRoutes.Values.Any(route => route.routeData.prefab == prefabName && route._character.isVehicle);
         }
 
         public void setLights(string routeName, bool lights)
         {
+            // The node the route is at keeps the value, so a playing route keeps it until the next
+            // node; a character with lights shows it at once.
+            int nodeNumber = _freeRoutes[routeName]._currentNode;
+            _freeRoutes[routeName].routeData.nodes[nodeNumber].lights = lights;
+            if (_freeRoutes[routeName]._character.isVehicle)
+            {
+                _freeRoutes[routeName]._character.lights = lights;
+            }
         }
 
         public bool getLights(string routeName)
         {
-            return false;
+            return _freeRoutes[routeName]._character.isVehicle && _freeRoutes[routeName]._character.lights;
         }
 
         public bool getBackwards(string routeName)

@@ -45,6 +45,17 @@ namespace UnityEngine
             Random.InitState(0);
         }
 
+        /// <summary>Takes a built hierarchy out of the scene, as a prefab asset is: it is not run, found or
+        /// hit; Object.Instantiate clones it into the scene.</summary>
+        public static GameObject MakePrefab(GameObject root)
+        {
+            foreach (GameObject go in root.Hierarchy())
+            {
+                GameObjects.Remove(go);
+            }
+            return root;
+        }
+
         public static void RunFrames(int count)
         {
             for (int i = 0; i < count; i++)

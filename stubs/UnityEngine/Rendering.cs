@@ -84,8 +84,19 @@ namespace UnityEngine
         public bool enabled = true;
         public Material sharedMaterial;
         public Material[] sharedMaterials = new Material[0];
-        /// <summary>World bounds, as the placeholder gives them.</summary>
-        public Bounds bounds;
+        private Vector3 localBoundsCenter;
+        private Vector3 boundsSize;
+
+        /// <summary>World bounds, as the placeholder gives them; they move with the object.</summary>
+        public Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(localBoundsCenter), boundsSize); }
+            set
+            {
+                localBoundsCenter = transform.InverseTransformPoint(value.center);
+                boundsSize = value.size;
+            }
+        }
         [NonSerialized] private MaterialPropertyBlock block;
 
         public Material material

@@ -298,21 +298,7 @@ namespace TellaDor.Services.TrainingManager
         {
             for (int i = 0; i < _freeRoutes.Count; i++)
             {
-                // Nodes may only be created while the route is in edit mode, so it is enabled for
-                // the rebuild and turned off again afterwards.
-                _freeRoutes[i].editionStatus = true;
-                
-               foreach(FreeRouteNode.Settings _settings in _freeRoutes[i].routeData.nodeSettingsSerializable)
-                 {
-                    _freeRoutes[i].initializeFreeRouteNode(_settings.nodePos, _settings.id, _settings.belongingRouteId, _settings);
-                 }
-                string entity = _freeRoutes[i].routeData.prefab;
-                _freeRoutes[i].instantiateByName(entity);
-                // Each rebuilt route's character gets a SmartFreeRoute component, after the
-                // character has been instantiated from routeData.prefab.
-                _freeRoutes[i]._character.gameObject.AddComponent<BraveTia.SmartObjects.SmartFreeRoute>();
-                _freeRoutes[i].editionStatus = false;
-                _freeRoutes[i].setCharacterInitRotation();
+                _freeRoutes[i].rebuild();
             }
         }
 

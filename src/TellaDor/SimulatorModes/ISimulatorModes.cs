@@ -1,0 +1,10 @@
+namespace TellaDor.SimulatorModes
+{
+    /// <summary>
+    /// The mode the simulator runs in.
+    /// </summary>
+    public interface ISimulatorModes
+    {
+        bool IsTrainingManagerMode();
+    }
+}
