@@ -17,6 +17,7 @@ namespace Example
 
             Engine.Reset();
             VehicleDatabaseScene.Build(Console.Out);
+            ScriptMachineScene.RunDemo(Console.Out);
 
             Engine.RunSeconds(seconds);
             Console.WriteLine($"Ran {Engine.FrameCount} frames, {Time.time:0.00} s of simulated time.");

@@ -101,7 +101,7 @@ namespace BraveTia.Machine
             {
                 return _freeRouteRuntimeManager.getLights(routeName);
             }, routeName);
-            var lights = (string)MainThread.GetValue(routeName);
+            var lights = (bool)MainThread.GetValue(routeName);
             Stack.Push(lights);
         }
 
@@ -204,7 +204,7 @@ namespace BraveTia.Machine
             var key = routeName + "accel";
             MainThread.Execute(() =>
             {
-                return _freeRouteRuntimeManager.getMaxSpeed(routeName);
+                return _freeRouteRuntimeManager.getAcceleration(routeName);
             }, key);
             var accel = (float)MainThread.GetValue(key);
             Stack.Push(accel);
@@ -218,7 +218,7 @@ namespace BraveTia.Machine
 
             MainThread.Execute(() =>
             {
-                _freeRouteRuntimeManager.setMaxSpeed(routeName, accel);
+                _freeRouteRuntimeManager.setAcceleration(routeName, accel);
             });
         }
 
@@ -231,7 +231,7 @@ namespace BraveTia.Machine
             var key = routeName + "forcedSpeed";
             MainThread.Execute(() =>
             {
-                return _freeRouteRuntimeManager.getMaxSpeed(routeName);
+                return _freeRouteRuntimeManager.getForcedSpeed(routeName);
             }, key);
             var forcedSpeed = (float)MainThread.GetValue(key);
             Stack.Push(forcedSpeed);
@@ -245,7 +245,7 @@ namespace BraveTia.Machine
 
             MainThread.Execute(() =>
             {
-                _freeRouteRuntimeManager.setMaxSpeed(routeName, forcedSpeed);
+                _freeRouteRuntimeManager.setForcedSpeed(routeName, forcedSpeed);
             });
         }
 
@@ -257,7 +257,7 @@ namespace BraveTia.Machine
             var key = routeName + "brakeIntensity";
             MainThread.Execute(() =>
             {
-                return _freeRouteRuntimeManager.getMaxSpeed(routeName);
+                return _freeRouteRuntimeManager.getBrakeIntensity(routeName);
             }, key);
             var forcedSpeed = (float)MainThread.GetValue(key);
             Stack.Push(forcedSpeed);
@@ -271,7 +271,7 @@ namespace BraveTia.Machine
 
             MainThread.Execute(() =>
             {
-                _freeRouteRuntimeManager.setMaxSpeed(routeName, brakeIntensity);
+                _freeRouteRuntimeManager.setBrakeIntensity(routeName, brakeIntensity);
             });
         }
 
@@ -310,7 +310,7 @@ namespace BraveTia.Machine
             var key = routeName + "loop";
             MainThread.Execute(() =>
             {
-                return _freeRouteRuntimeManager.getEnabled(routeName);
+                return _freeRouteRuntimeManager.getLoop(routeName);
             }, key);
             var loop = (bool)MainThread.GetValue(key);
             Stack.Push(loop);
@@ -324,7 +324,7 @@ namespace BraveTia.Machine
 
             MainThread.Execute(() =>
             {
-                _freeRouteRuntimeManager.setEnabled(routeName, loop);
+                _freeRouteRuntimeManager.setLoop(routeName, loop);
             });
         }
     }

@@ -2,7 +2,6 @@ using BraveTia.Utils;
 using TellaDor.Services;
 using UnityEngine;
 using Zenject;
-using Context = BraveTia.Context.Context;
 
 namespace BraveTia.Machine
 {
@@ -14,7 +13,7 @@ namespace BraveTia.Machine
         private bool pressed = false;
         [Inject] private IInputService inputService;
 
-        public Input(VirtualMachine vm, Stack stack, Context context, MainThreadHelper mainThread) : base(vm, stack, context, mainThread)
+        public Input(VirtualMachine vm, Stack stack, Context.Context context, MainThreadHelper mainThread) : base(vm, stack, context, mainThread)
         {
         }
 

@@ -1,5 +1,4 @@
 using TellaDor.Services;
-using TellaDor.Services.Language;
 using TellaDor.Services.Locutions;
 using System;
 using UnityEngine;

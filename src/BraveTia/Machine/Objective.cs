@@ -1,4 +1,3 @@
-using TellaDor.Services.Checklist;
 using UnityEngine;
 using Zenject;
 

@@ -4,7 +4,6 @@ using System;
 using System.Threading;
 using UnityEngine;
 using Zenject;
-using Context = BraveTia.Context.Context;
 
 namespace BraveTia.Machine
 {
@@ -21,7 +20,7 @@ namespace BraveTia.Machine
         /// </summary>
         private static DateTime startTime;
 
-        public Timer(VirtualMachine vm, Stack stack, Context context, MainThreadHelper mainThread) : base(vm, stack, context, mainThread)
+        public Timer(VirtualMachine vm, Stack stack, Context.Context context, MainThreadHelper mainThread) : base(vm, stack, context, mainThread)
         {
             if (startTime == DateTime.MinValue)
             {

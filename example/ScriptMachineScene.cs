@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using BraveTia.Common;
+using BraveTia.Machine;
+using BraveTia.Parseator;
+using BraveTia.Syntax;
+using Host;
+using TellaDor.Services;
+using TellaDor.Services.Infraction;
+using TellaDor.Services.Locutions;
+using TellaDor.Services.TrainingManager;
+using UnityEngine;
+using Zenject;
+
+namespace Example
+{
+    /// <summary>
+    /// The script machine's part of the scene: the services the script classes call (views in src,
+    /// stand-ins in stubs), the MainThreadHelper on the engine loop, and the machine.
+    /// </summary>
+    public class ScriptMachineScene
+    {
+        public VirtualMachine Machine;
+        public DiContainer Container;
+        public TrafficService Traffic;
+        public InfractionService Infractions;
+        public LocutionService Locutions;
+        public TrainingManagerSceneService TrainingManager;
+        private TextWriter log;
+
+        public static ScriptMachineScene Build(TextWriter log = null)
+        {
+            var scene = new ScriptMachineScene { log = log };
+            var container = new DiContainer();
+            var root = new GameObject("ScriptMachine");
+            var mainThread = root.AddComponent<MainThreadHelper>();
+            scene.Locutions = root.AddComponent<LocutionService>();
+            scene.Traffic = new TrafficService();
+            scene.Infractions = new InfractionService();
+            scene.TrainingManager = new TrainingManagerSceneService();
+            scene.TrainingManager.Steps.Add(new RouteTMStep(scene.Traffic));
+
+            container.Bind<IGUIService>().FromInstance(root.AddComponent<GUIService>());
+            container.Bind<ISpecialScreenService>().FromInstance(root.AddComponent<SpecialScreenService>());
+            container.Bind<ITrafficService>().FromInstance(scene.Traffic);
+            container.Bind<IInfractionService>().FromInstance(scene.Infractions);
+            container.Bind<IGlobalLocutionService>().FromInstance(scene.Locutions);
+            container.Bind<ITrainingManagerSceneService>().FromInstance(scene.TrainingManager);
+            scene.Container = container;
+            scene.Machine = new VirtualMachine(container, mainThread);
+            log?.WriteLine("Script machine ready.");
+            return scene;
+        }
+
+        /// <summary>
+        /// Runs the list and drives engine frames until the script is done or maxSeconds of real
+        /// time have passed; prints what the frames drew whenever it changes. True if it finished.
+        /// </summary>
+        public bool Run(List<object> instructions, float maxSeconds = 10f)
+        {
+            Machine.Run(instructions);
+            var clock = Stopwatch.StartNew();
+            string drawn = "";
+            while (Machine.IsRunning && clock.Elapsed.TotalSeconds < maxSeconds)
+            {
+                Engine.RunFrame();
+                string now = string.Join(" | ", GUILayout.Drawn);
+                if (now != drawn && log != null)
+                {
+                    log.WriteLine($"  [{Time.time:0.00} s] {now}");
+                }
+                drawn = now;
+                Thread.Sleep(1);
+            }
+            // One more frame runs the main-thread work queued by the script's last command.
+            Engine.RunFrame();
+            return !Machine.IsRunning;
+        }
+
+        /// <summary>
+        /// A call of a class method: its arguments are pushed in order, then the method is called.
+        /// </summary>
+        public static List<object> Call(string method, params object[] arguments)
+        {
+            var list = new List<object>();
+            foreach (var argument in arguments)
+            {
+                list.AddRange(new LiteralSyntax(argument).Compile());
+            }
+            list.Add(InstructionId.Call);
+            list.Add(method);
+            return list;
+        }
+
+        /// <summary>
+        /// A small exercise script: a message from a variable, a spoken locution waited for, an
+        /// ambulance, an objective and the results screen.
+        /// </summary>
+        public static List<object> Demo()
+        {
+            var parser = new Parser();
+            var list = new List<object>();
+            list.AddRange(new VariableSyntax("message", VariableOperationId.Declaration, parser).Compile());
+            list.AddRange(new VariableSetSyntax("message", new LiteralSyntax("Drive to the bus stop"), parser).Compile());
+            list.AddRange(new VariableSyntax("message", VariableOperationId.Read, parser).Compile());
+            list.AddRange(Call("Logger.ShowMessage"));
+            list.AddRange(Call("Timer.WaitSeconds", 0.2f));
+            list.AddRange(Call("Locution.Play", "locution_1700", true));
+            list.AddRange(Call("Traffic.Ambulance", "HARD"));
+            list.AddRange(Call("Objective.Increase", "objective_1"));
+            list.AddRange(Call("HelpScreens.AddResult", "Objective 1", "passed"));
+            list.AddRange(Call("HelpScreens.ShowResults", 0f, 0f, 400f, 300f));
+            list.AddRange(Call("Timer.WaitSeconds", 0.2f));
+            list.AddRange(Call("HelpScreens.HideResults"));
+            list.AddRange(Call("Timer.FinishExercise"));
+            return list;
+        }
+
+        /// <summary>
+        /// The example's start: builds the scene and runs the demo script to its end.
+        /// </summary>
+        public static void RunDemo(TextWriter log)
+        {
+            var scene = Build(log);
+            bool finished = scene.Run(Demo());
+            log.WriteLine($"Script {(finished ? "finished" : "still running")}; traffic asked: {string.Join(", ", scene.Traffic.Requests)}; " +
+                $"objective_1 = {scene.Machine.Context.Objectives["objective_1"]}; exercise ended: {scene.TrainingManager.ExerciseEnded}.");
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TellaDor.Services
+{
+    /// <summary>
+    /// The running exercise of the scene.
+    /// </summary>
+    public interface ITrainingManagerSceneService
+    {
+        void EndExercise();
+    }
+}

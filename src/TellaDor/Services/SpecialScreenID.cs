@@ -1,0 +1,9 @@
+namespace TellaDor.Services
+{
+    public enum SpecialScreenID
+    {
+        Video,
+        Gif,
+        Results
+    }
+}

@@ -1,0 +1,9 @@
+namespace TellaDor.Services
+{
+    public enum TDifficulty
+    {
+        Easy,
+        Medium,
+        Hard
+    }
+}

@@ -1,0 +1,7 @@
+namespace TellaDor.Services
+{
+    public enum TVehicleType
+    {
+        emergency
+    }
+}
