@@ -29,7 +29,9 @@ namespace Example
         public InfractionService Infractions;
         public LocutionService Locutions;
         public TrainingManagerSceneService TrainingManager;
+        public InputService Input;
         private TextWriter log;
+        private string drawn = "";
 
         public static ScriptMachineScene Build(TextWriter log = null)
         {
@@ -41,6 +43,7 @@ namespace Example
             scene.Traffic = new TrafficService();
             scene.Infractions = new InfractionService();
             scene.TrainingManager = new TrainingManagerSceneService();
+            scene.Input = new InputService();
             scene.TrainingManager.Steps.Add(new RouteTMStep(scene.Traffic));
 
             container.Bind<IGUIService>().FromInstance(root.AddComponent<GUIService>());
@@ -49,6 +52,7 @@ namespace Example
             container.Bind<IInfractionService>().FromInstance(scene.Infractions);
             container.Bind<IGlobalLocutionService>().FromInstance(scene.Locutions);
             container.Bind<ITrainingManagerSceneService>().FromInstance(scene.TrainingManager);
+            container.Bind<IInputService>().FromInstance(scene.Input);
             scene.Container = container;
             scene.Machine = new VirtualMachine(container, mainThread);
             log?.WriteLine("Script machine ready.");
@@ -56,28 +60,42 @@ namespace Example
         }
 
         /// <summary>
-        /// Runs the list and drives engine frames until the script is done or maxSeconds of real
-        /// time have passed; prints what the frames drew whenever it changes. True if it finished.
+        /// Runs the list and drives engine frames until it is done (see Finish). True if it finished.
         /// </summary>
         public bool Run(List<object> instructions, float maxSeconds = 10f)
         {
             Machine.Run(instructions);
+            return Finish(maxSeconds);
+        }
+
+        /// <summary>
+        /// Drives engine frames until the running script is done (or until the host's own condition
+        /// holds) or maxSeconds of real time have passed; prints what the frames drew whenever it
+        /// changes. True if the script finished.
+        /// </summary>
+        public bool Finish(float maxSeconds = 10f, Func<bool> until = null)
+        {
             var clock = Stopwatch.StartNew();
-            string drawn = "";
-            while (Machine.IsRunning && clock.Elapsed.TotalSeconds < maxSeconds)
+            while (Machine.IsRunning && clock.Elapsed.TotalSeconds < maxSeconds && (until == null || !until()))
             {
                 Engine.RunFrame();
-                string now = string.Join(" | ", GUILayout.Drawn);
-                if (now != drawn && log != null)
-                {
-                    log.WriteLine($"  [{Time.time:0.00} s] {now}");
-                }
-                drawn = now;
+                Print();
                 Thread.Sleep(1);
             }
             // One more frame runs the main-thread work queued by the script's last command.
             Engine.RunFrame();
+            Print();
             return !Machine.IsRunning;
+        }
+
+        private void Print()
+        {
+            string now = string.Join(" | ", GUILayout.Drawn);
+            if (now != drawn && log != null)
+            {
+                log.WriteLine($"  [{Time.time:0.00} s] {now}");
+            }
+            drawn = now;
         }
 
         /// <summary>
@@ -96,8 +114,8 @@ namespace Example
         }
 
         /// <summary>
-        /// A small exercise script: a message from a variable, a spoken locution waited for, an
-        /// ambulance, an objective and the results screen.
+        /// A small exercise script: a message from a variable, a wait for Continue, a spoken locution
+        /// waited for, an ambulance, an objective and the results screen.
         /// </summary>
         public static List<object> Demo()
         {
@@ -107,7 +125,7 @@ namespace Example
             list.AddRange(new VariableSetSyntax("message", new LiteralSyntax("Drive to the bus stop"), parser).Compile());
             list.AddRange(new VariableSyntax("message", VariableOperationId.Read, parser).Compile());
             list.AddRange(Call("Logger.ShowMessage"));
-            list.AddRange(Call("Timer.WaitSeconds", 0.2f));
+            list.AddRange(Call("Input.WaitAction", "Continue"));
             list.AddRange(Call("Locution.Play", "locution_1700", true));
             list.AddRange(Call("Traffic.Ambulance", "HARD"));
             list.AddRange(Call("Objective.Increase", "objective_1"));
@@ -125,7 +143,11 @@ namespace Example
         public static void RunDemo(TextWriter log)
         {
             var scene = Build(log);
-            bool finished = scene.Run(Demo());
+            scene.Machine.Run(Demo());
+            scene.Finish(until: () => scene.Input.SubscriberCount(InputService.Continue) > 0);
+            log.WriteLine("  The driver presses Continue.");
+            scene.Input.Press("Continue");
+            bool finished = scene.Finish();
             log.WriteLine($"Script {(finished ? "finished" : "still running")}; traffic asked: {string.Join(", ", scene.Traffic.Requests)}; " +
                 $"objective_1 = {scene.Machine.Context.Objectives["objective_1"]}; exercise ended: {scene.TrainingManager.ExerciseEnded}.");
         }

@@ -107,6 +107,23 @@ namespace Tests
         }
 
         [Fact]
+        public void Input_WaitsForTheActionUntilItsPress()
+        {
+            scene.Input.Press("Continue");
+            scene.Machine.Run(Call("Input.WaitAction", "Continue"));
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (scene.Input.SubscriberCount(Host.InputService.Continue) == 0 && clock.Elapsed.TotalSeconds < 5)
+            {
+                Engine.RunFrame();
+            }
+            Engine.RunFrames(10);
+            Assert.True(scene.Machine.IsRunning);
+
+            scene.Input.Press("Continue");
+            Assert.True(scene.Finish());
+        }
+
+        [Fact]
         public void Locution_WaitsForTheSpeechAndPlaysAOneShotOnceUntilRestart()
         {
             RunToEnd(Call("Locution.Play", "locution_1700", true));
