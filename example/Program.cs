@@ -19,6 +19,7 @@ namespace Example
             VehicleDatabaseScene.Build(Console.Out);
             RouteCreatorScene.Run(Console.Out);
             ServicesScene.Build(Console.Out);
+            ScriptMachineScene.RunDemo(Console.Out);
 
             Engine.RunSeconds(seconds);
             Console.WriteLine($"Ran {Engine.FrameCount} frames, {Time.time:0.00} s of simulated time.");
