@@ -1,4 +1,5 @@
 using TellaDor.Contexts.Controllers;
+using TellaDor.Management;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
 using System;
