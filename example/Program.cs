@@ -14,6 +14,7 @@ namespace Example
         public static int Main(string[] args)
         {
             if (args.Length > 0 && args[0] == "freeroutes") return FreeRouteScene.Run(args, Console.Out);
+            if (args.Length > 0 && args[0] == "editor") return FreeRouteEditorScene.Run(Console.Out);
             float seconds = args.Length > 0 && float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float s) ? s : 3f;
 
             Engine.Reset();
