@@ -112,33 +112,37 @@ namespace Example
             output.WriteLine($"Free routes of {Path.GetFileName(path)}: {string.Join(", ", manager._freeRoutes.Keys)}");
             manager.setAllFreeRoutesReady();
 
-            string first = manager._freeRoutes.Keys.First();
+            string[] names = manager._freeRoutes.Keys.ToArray();
             for (int second = 1; second <= seconds; second++)
             {
                 Engine.RunSeconds(1f);
-                if (second == 4)
+                foreach (string name in names)
                 {
-                    manager.stopRoute(first);
-                    output.WriteLine($"stopRoute({first})");
+                    if (second == 4)
+                    {
+                        manager.stopRoute(name);
+                    }
+                    else if (second == 6)
+                    {
+                        manager.resumeRoute(name);
+                    }
+                    else if (second == 12)
+                    {
+                        manager.resetRoute(name);
+                        manager.playRoute(name);
+                    }
                 }
-                else if (second == 6)
+                if (second == 4 || second == 6 || second == 12)
                 {
-                    manager.resumeRoute(first);
-                    output.WriteLine($"resumeRoute({first})");
+                    output.WriteLine(second == 4 ? "stopRoute each route" : second == 6 ? "resumeRoute each route" : "resetRoute, then playRoute, each route");
                 }
-                else if (second == 12)
+                foreach (string name in names)
                 {
-                    manager.resetRoute(first);
-                    manager.playRoute(first);
-                    output.WriteLine($"resetRoute({first}), playRoute({first})");
-                }
-                foreach (var route in manager._freeRoutes)
-                {
-                    FreeRouteCharacter character = route.Value._character;
+                    FreeRouteCharacter character = manager._freeRoutes[name]._character;
                     output.WriteLine(string.Format(CultureInfo.InvariantCulture,
-                        "{0,3} s  {1,-16} {2,-10} at {3} node {4}  {5:0.00} m/s  {6}",
-                        second, route.Key, character.gameObject.name, character.transform.position,
-                        route.Value._currentNode, character.speed.magnitude, route.Value.playRoute ? "playing" : "stopped"));
+                        "{0,3} s  {1,-16} {2,-10} at {3} node {4}  {5:0.00} m/s  lights {6}  {7}",
+                        second, name, character.gameObject.name, character.transform.position, manager._freeRoutes[name]._currentNode,
+                        character.speed.magnitude, manager.getLights(name) ? "on " : "off", manager.getEnabled(name) ? "playing" : "stopped"));
                 }
             }
             return 0;

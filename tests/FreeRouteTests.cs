@@ -141,16 +141,19 @@ public class FreeRouteTests
     {
         FreeRouteRuntimeManager manager = Play(Straight("Walk", "Pedestrian", max: 1.5f, accel: 1f), Straight("Drive", "Car"));
         FreeRouteCharacter car = Character(manager, "Drive");
+        Animator walker = Character(manager, "Walk").animator;
         Engine.RunSeconds(2f);
         manager.stopRoute("Drive");
+        manager.stopRoute("Walk");
         Vector3 stoppedAt = car.transform.position;
         Engine.RunSeconds(1f);
         Assert.Equal(stoppedAt, car.transform.position);
-        Assert.False(manager.getEnabled("Drive"));
-        Assert.True(manager.getEnabled("Walk"));
+        Assert.False(manager.getEnabled("Drive") || walker.enabled);
         manager.resumeRoute("Drive");
+        manager.resumeRoute("Walk");
         Engine.RunSeconds(1f);
         Assert.True(car.transform.position.x > stoppedAt.x);
+        Assert.True(manager.getEnabled("Walk") && walker.enabled);
 
         manager.resetRoute("Drive");
         Assert.False(car.gameObject.activeSelf);

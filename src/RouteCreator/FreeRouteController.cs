@@ -698,7 +698,8 @@ namespace RouteCreator
         /// </summary>
         public void resume()
         {
-            _playRoute = true;
+            // Through the property, so a pedestrian whose animation stop() ended walks again.
+            playRoute = true;
         }
         public void setRoutePlay(bool value)
         {
