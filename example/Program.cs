@@ -13,12 +13,15 @@ namespace Example
     {
         public static int Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "freeroutes") return FreeRouteScene.Run(args, Console.Out);
+            if (args.Length > 0 && args[0] == "editor") return FreeRouteEditorScene.Run(Console.Out);
             float seconds = args.Length > 0 && float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float s) ? s : 3f;
 
             Engine.Reset();
             VehicleDatabaseScene.Build(Console.Out);
             RouteCreatorScene.Run(Console.Out);
             ServicesScene.Build(Console.Out);
+            ScriptMachineScene.RunDemo(Console.Out);
 
             Engine.RunSeconds(seconds);
             Console.WriteLine($"Ran {Engine.FrameCount} frames, {Time.time:0.00} s of simulated time.");
