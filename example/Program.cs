@@ -17,6 +17,8 @@ namespace Example
 
             Engine.Reset();
             VehicleDatabaseScene.Build(Console.Out);
+            RouteCreatorScene.Run(Console.Out);
+            ServicesScene.Build(Console.Out);
             ScriptMachineScene.RunDemo(Console.Out);
 
             Engine.RunSeconds(seconds);
