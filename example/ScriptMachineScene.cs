@@ -8,6 +8,7 @@ using BraveTia.Machine;
 using BraveTia.Parseator;
 using BraveTia.Syntax;
 using Host;
+using RouteCreator;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
 using TellaDor.Services.Locutions;
@@ -24,7 +25,7 @@ namespace Example
     public class ScriptMachineScene
     {
         public VirtualMachine Machine;
-        public DiContainer Container;
+        public FreeRouteRuntimeManager FreeRoutes;
         public TrafficService Traffic;
         public InfractionService Infractions;
         public LocutionService Locutions;
@@ -37,6 +38,10 @@ namespace Example
         {
             var scene = new ScriptMachineScene { log = log };
             var container = new DiContainer();
+            // The free routes of the sample exercise, which the FreeRoute commands play by name; the
+            // manager is handed over as it is (injected by its own scene's container).
+            scene.FreeRoutes = FreeRouteScene.Build(Path.Combine(AppContext.BaseDirectory, FreeRouteScene.SampleExercise));
+            container.Bind<FreeRouteRuntimeManager>().FromMethod(c => scene.FreeRoutes);
             var root = new GameObject("ScriptMachine");
             var mainThread = root.AddComponent<MainThreadHelper>();
             scene.Locutions = root.AddComponent<LocutionService>();
@@ -53,7 +58,6 @@ namespace Example
             container.Bind<IGlobalLocutionService>().FromInstance(scene.Locutions);
             container.Bind<ITrainingManagerSceneService>().FromInstance(scene.TrainingManager);
             container.Bind<IInputService>().FromInstance(scene.Input);
-            scene.Container = container;
             scene.Machine = new VirtualMachine(container, mainThread);
             log?.WriteLine("Script machine ready.");
             return scene;
@@ -115,7 +119,7 @@ namespace Example
 
         /// <summary>
         /// A small exercise script: a message from a variable, a wait for Continue, a spoken locution
-        /// waited for, an ambulance, an objective and the results screen.
+        /// waited for, a free route played, an ambulance, an objective and the results screen.
         /// </summary>
         public static List<object> Demo()
         {
@@ -127,6 +131,7 @@ namespace Example
             list.AddRange(Call("Logger.ShowMessage"));
             list.AddRange(Call("Input.WaitAction", "Continue"));
             list.AddRange(Call("Locution.Play", "locution_1700", true));
+            list.AddRange(Call("FreeRoute.Play", "CarRoute"));
             list.AddRange(Call("Traffic.Ambulance", "HARD"));
             list.AddRange(Call("Objective.Increase", "objective_1"));
             list.AddRange(Call("HelpScreens.AddResult", "Objective 1", "passed"));
@@ -138,10 +143,12 @@ namespace Example
         }
 
         /// <summary>
-        /// The example's start: builds the scene and runs the demo script to its end.
+        /// The example's start (argument "script"): builds the scene and runs the demo script to its
+        /// end; the host presses Continue when the script waits for it.
         /// </summary>
-        public static void RunDemo(TextWriter log)
+        public static int RunDemo(TextWriter log)
         {
+            Engine.Reset();
             var scene = Build(log);
             scene.Machine.Run(Demo());
             scene.Finish(until: () => scene.Input.SubscriberCount(InputService.Continue) > 0);
@@ -149,7 +156,9 @@ namespace Example
             scene.Input.Press("Continue");
             bool finished = scene.Finish();
             log.WriteLine($"Script {(finished ? "finished" : "still running")}; traffic asked: {string.Join(", ", scene.Traffic.Requests)}; " +
-                $"objective_1 = {scene.Machine.Context.Objectives["objective_1"]}; exercise ended: {scene.TrainingManager.ExerciseEnded}.");
+                $"objective_1 = {scene.Machine.Context.Objectives["objective_1"]}; CarRoute playing: {scene.FreeRoutes._freeRoutes["CarRoute"].playRoute}, " +
+                $"at {scene.FreeRoutes._freeRoutes["CarRoute"]._character.transform.position}; exercise ended: {scene.TrainingManager.ExerciseEnded}.");
+            return finished ? 0 : 1;
         }
     }
 }
