@@ -6,6 +6,7 @@ using System.Threading;
 using BraveTia.Common;
 using BraveTia.Machine;
 using BraveTia.Parseator;
+using BraveTia.SmartObjects;
 using BraveTia.Syntax;
 using Host;
 using RouteCreator;
@@ -118,8 +119,9 @@ namespace Example
         }
 
         /// <summary>
-        /// A small exercise script: a message from a variable, a wait for Continue, a spoken locution
-        /// waited for, a free route played, an ambulance, an objective and the results screen.
+        /// A small exercise script: a message from a variable, a watched infraction, a wait for
+        /// Continue, a distance, a trigger switched off, a spoken locution waited for, a free route
+        /// played, an ambulance, an objective and the results screen.
         /// </summary>
         public static List<object> Demo()
         {
@@ -128,8 +130,15 @@ namespace Example
             list.AddRange(new VariableSyntax("message", VariableOperationId.Declaration, parser).Compile());
             list.AddRange(new VariableSetSyntax("message", new LiteralSyntax("Drive to the bus stop"), parser).Compile());
             list.AddRange(new VariableSyntax("message", VariableOperationId.Read, parser).Compile());
+            list.AddRange(Call("Infractions.StartChecking", "SpeedLimit"));
             list.AddRange(Call("Logger.ShowMessage"));
             list.AddRange(Call("Input.WaitAction", "Continue"));
+            list.AddRange(Call("Infractions.HasBeenCommitted", "SpeedLimit"));
+            list.AddRange(Call("Logger.ShowMessage"));
+            list.AddRange(Call("Timer.WaitSeconds", 0.1f));
+            list.AddRange(Call("Operations.Distance", "(0,0,0)", "(3,4,0)"));
+            list.AddRange(Call("Logger.ShowMessage"));
+            list.AddRange(Call("Trigger.Enable", "trigger_barrier", false));
             list.AddRange(Call("Locution.Play", "locution_1700", true));
             list.AddRange(Call("FreeRoute.Play", "CarRoute"));
             list.AddRange(Call("Traffic.Ambulance", "HARD"));
@@ -150,13 +159,16 @@ namespace Example
         {
             Engine.Reset();
             var scene = Build(log);
+            var barrier = new GameObject("Barrier");
+            new GameObject("trigger_barrier").AddComponent<SmartObject>().transform.SetParent(barrier.transform);
             scene.Machine.Run(Demo());
             scene.Finish(until: () => scene.Input.SubscriberCount(InputService.Continue) > 0);
-            log.WriteLine("  The driver presses Continue.");
+            log.WriteLine("  The driver speeds, then presses Continue.");
+            scene.Infractions.Commit(InfractionId.SpeedLimit);
             scene.Input.Press("Continue");
             bool finished = scene.Finish();
             log.WriteLine($"Script {(finished ? "finished" : "still running")}; traffic asked: {string.Join(", ", scene.Traffic.Requests)}; " +
-                $"objective_1 = {scene.Machine.Context.Objectives["objective_1"]}; CarRoute playing: {scene.FreeRoutes._freeRoutes["CarRoute"].playRoute}, " +
+                $"objective_1 = {scene.Machine.Context.Objectives["objective_1"]}; barrier active: {barrier.activeSelf}; CarRoute playing: {scene.FreeRoutes._freeRoutes["CarRoute"].playRoute}, " +
                 $"at {scene.FreeRoutes._freeRoutes["CarRoute"]._character.transform.position}; exercise ended: {scene.TrainingManager.ExerciseEnded}.");
             return finished ? 0 : 1;
         }
