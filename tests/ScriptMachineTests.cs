@@ -51,6 +51,24 @@ namespace Tests
         }
 
         [Fact]
+        public void FreeRoute_ReachesEachSettingAndPlaysTheRouteByName()
+        {
+            const string car = "CarRoute";
+            RunToEnd(Call("FreeRoute.SetMaxSpeed", car, 9f), Call("FreeRoute.SetAcceleration", car, 2f),
+                Call("FreeRoute.SetForcedSpeed", car, 5f), Call("FreeRoute.SetBrakeIntensity", car, 4f), Call("FreeRoute.SetLoop", car, true),
+                // Each value is read back on the script thread through MainThread.GetValue.
+                Call("FreeRoute.GetMaxSpeed", car), Call("FreeRoute.GetAcceleration", car), Call("Operations.Concatenate"),
+                Call("FreeRoute.GetForcedSpeed", car), Call("Operations.Concatenate"), Call("FreeRoute.GetBrakeIntensity", car),
+                Call("Operations.Concatenate"), Call("FreeRoute.GetLoop", car), Call("Operations.Concatenate"),
+                Call("FreeRoute.GetEnabled", car), Call("Operations.Concatenate"), Call("FreeRoute.GetLights", car),
+                Call("Operations.Concatenate"), Call("Logger.ShowMessage"));
+            Assert.Equal("9254TrueFalseFalse", Drawn());
+
+            RunToEnd(Call("FreeRoute.Play", car));
+            Assert.True(scene.FreeRoutes._freeRoutes[car].playRoute);
+        }
+
+        [Fact]
         public void HelpScreens_ShowTheVideoAndTheResultsRows()
         {
             RunToEnd(Call("HelpScreens.PlayVideo", "intro.mp4", 0f, 0f, 640f, 480f),

@@ -57,6 +57,14 @@ namespace Host
             }
         }
 
+        /// <summary>
+        /// How many handlers wait for the action (the host presses once a script waits for it).
+        /// </summary>
+        public int SubscriberCount(int actionId)
+        {
+            return _subscribers.TryGetValue(actionId, out var list) ? list.Count : 0;
+        }
+
         public void Press(string action)
         {
             Press(GetActionId(action));
