@@ -234,9 +234,11 @@ public class FreeRouteEditorTests
         scene.Dialog.Cancel();
         Assert.Equal(2, scene.Manager._freeRoutes.Count);
 
+        scene.Manager.routeIdsWithMojoScripts[a.routeData.id] = "a";
         scene.Manager.deleteFreeRoute(a);
         scene.Dialog.Confirm();
         Engine.RunFrame();
+        scene.Manager.SaveFreeRouteScripts();
 
         Assert.Same(b, scene.GlobalService.Exercise.TrainingManagerExercise.FreeRoutes.Single());
         Assert.Equal(new[] { b.routeData.id }, scene.Manager._lineRenderers.Keys);

@@ -317,19 +317,9 @@ namespace RouteCreator
 
             public TMFRNodeData() { }
 
-            /// <summary>
-            /// A copy of this node data whose settings are its own, through the same XML round trip
-            /// as clone.
-            /// </summary>
             public object Clone()
             {
-                XmlSerializer serializer = new XmlSerializer(typeof(Settings));
-                using (var ms = new System.IO.MemoryStream())
-                {
-                    serializer.Serialize(ms, _settings);
-                    ms.Position = 0;
-                    return new TMFRNodeData { _settings = (Settings)serializer.Deserialize(ms), _parentClassRef = _parentClassRef };
-                }
+                return MemberwiseClone();
             }
 
             /// <summary>

@@ -153,9 +153,9 @@ namespace TellaDor.Services.TrainingManager
 
         private void deleteConfirm(FreeRouteController frc)
         {
-            // The character, the nodes, the list entry and the line renderer are removed together.
-            // The _lineRenderers lookup throws KeyNotFoundException if this route has no renderer
-            // registered.
+            // The character, the nodes, the list entry, its scripts entry and the line renderer are
+            // removed together. The _lineRenderers lookup throws KeyNotFoundException if this route
+            // has no renderer registered.
             Destroy(frc._character.gameObject);
             frc.routeData.nodes.ForEach
             (
@@ -168,6 +168,7 @@ namespace TellaDor.Services.TrainingManager
             _freeRoutes.Remove(frc);
             Destroy(_lineRenderers[frc.routeData.id].gameObject);
             _lineRenderers.Remove(frc.routeData.id);            
+            routeIdsWithMojoScripts.Remove(frc.routeData.id);
         }
 
         public void showDialog(string title, string subtitle, string content, Action confirm, Action cancel)
