@@ -20,11 +20,5 @@ namespace Host
 
         public event ServiceReady OnServiceReady;
         public event ServiceInitializationFailed OnServiceFailed;
-
-        public void SetReady()
-        {
-            IsServiceReady = true;
-            OnServiceReady?.Invoke(this);
-        }
     }
 }

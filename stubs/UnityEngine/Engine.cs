@@ -249,22 +249,12 @@ namespace UnityEngine
         private static double unscaled;
 
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get { return (float)scaledTime; } }
-        public static float unscaledTime { get { return (float)unscaled; } }
         public static float realtimeSinceStartup { get { return (float)unscaled; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float timeScale = 1f;
-        public static float fixedDeltaTime = 0.02f;
-
-        public static int frameCount
-        {
-            get { return Engine.FrameCount; }
-        }
 
         internal static void Advance(float delta)
         {
-            unscaledDeltaTime = delta;
             deltaTime = delta * timeScale;
             scaledTime += (double)(decimal)delta * timeScale;
             unscaled += (double)(decimal)delta;
@@ -272,7 +262,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = 0f;
+            deltaTime = 0f;
             scaledTime = unscaled = 0d;
             timeScale = 1f;
         }

@@ -139,21 +139,9 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static bool isPlaying = true;
-        public static bool isEditor = false;
-
         public static string dataPath
         {
             get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar); }
-        }
-
-        public static string persistentDataPath
-        {
-            get { return dataPath; }
-        }
-
-        public static void Quit()
-        {
         }
     }
 
@@ -172,21 +160,6 @@ namespace UnityEngine
             Write("", message);
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write("", string.Format(format, args));
-        }
-
-        public static void LogWarning(object message)
-        {
-            Write("Warning: ", message);
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            Write("Warning: ", message);
-        }
-
         public static void LogError(object message)
         {
             Write("Error: ", message);
@@ -195,11 +168,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context)
         {
             Write("Error: ", message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            Write("Error: ", string.Format(format, args));
         }
 
         public static void LogException(Exception exception)
@@ -212,14 +180,6 @@ namespace UnityEngine
         }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f)
         {
         }
 
@@ -259,16 +219,6 @@ namespace UnityEngine
             edges[button] = (Engine.FrameCount + 1, isHeld);
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return held.Contains(button);
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return edges.TryGetValue(button, out var e) && e.down && e.frame == Engine.FrameCount;
-        }
-
         public static bool GetMouseButtonUp(int button)
         {
             return edges.TryGetValue(button, out var e) && !e.down && e.frame == Engine.FrameCount;
@@ -290,13 +240,10 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public int fontSize;
-        public bool richText;
     }
 
     public class GUISkin
     {
-        public GUIStyle label = new GUIStyle();
         public GUIStyle button = new GUIStyle();
         public GUIStyle box = new GUIStyle();
     }
@@ -356,27 +303,16 @@ namespace UnityEngine
             Drawn.Add(text);
         }
 
-        public static void Box(string text, params GUILayoutOption[] options)
-        {
-            Drawn.Add(text);
-        }
-
         public static bool Button(string text, params GUILayoutOption[] options)
         {
             DrawnButtons.Add(text);
             return pressed.Remove(text);
         }
 
-        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginArea(Rect screenRect) { }
-        public static void EndArea() { }
         public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         public PhysicMaterial sharedMaterial;
     }
 
@@ -28,7 +27,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
     }
 
     public class PhysicMaterial : Object
@@ -51,11 +49,6 @@ namespace UnityEngine
             get { return dir; }
             set { dir = value.normalized; }
         }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return origin + dir * distance;
-        }
     }
 
     public struct RaycastHit
@@ -74,7 +67,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
@@ -182,16 +174,6 @@ namespace UnityEngine
         public static int NameToLayer(string layerName)
         {
             return layers.TryGetValue(layerName, out int layer) ? layer : -1;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layers.FirstOrDefault(l => l.Value == layer).Key ?? "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (mask, l) => mask | (1 << l));
         }
 
         public static implicit operator int(LayerMask mask) { return mask.value; }

@@ -8,8 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
     /// <summary>A listener set in the inspector: a target object and the name of its method, serialized.</summary>
     [Serializable]
     internal class PersistentCall
@@ -21,14 +19,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        [NonSerialized] private readonly List<UnityAction> listeners = new List<UnityAction>();
         [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-
-        /// <summary>The persistent listeners first (a clone's point at the clone), then the runtime ones.</summary>
+        /// <summary>Calls the persistent listeners; a clone's point at the clone.</summary>
         public void Invoke()
         {
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
@@ -37,28 +30,6 @@ namespace UnityEngine.Events
                 {
                     call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes).Invoke(call.target, null);
                 }
-            }
-            foreach (UnityAction listener in listeners.ToArray())
-            {
-                listener();
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0>
-    {
-        [NonSerialized] private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> listener in listeners.ToArray())
-            {
-                listener(arg0);
             }
         }
     }
@@ -85,20 +56,11 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        public Sprite overrideSprite;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
     }
 
     public class Text : Graphic
@@ -111,13 +73,10 @@ namespace UnityEngine.UI
     {
         public Sprite highlightedSprite;
         public Sprite pressedSprite;
-        public Sprite selectedSprite;
-        public Sprite disabledSprite;
     }
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
         public SpriteState spriteState;
         public Graphic targetGraphic;
 
@@ -153,8 +112,6 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
         public float distance;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
     }
 
     public class PointerEventData : BaseEventData
@@ -169,8 +126,6 @@ namespace UnityEngine.EventSystems
         public InputButton button;
         public Vector2 position;
         public RaycastResult pointerPressRaycast;
-        public RaycastResult pointerCurrentRaycast;
-        public int clickCount = 1;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
@@ -180,14 +135,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current;
-
-        /// <summary>Set by the host while the pointer is over a UI element.</summary>
-        public static bool PointerOverUI;
-
-        public bool IsPointerOverGameObject()
-        {
-            return PointerOverUI;
-        }
     }
 
     public interface IEventSystemHandler

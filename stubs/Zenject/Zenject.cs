@@ -103,14 +103,6 @@ namespace Zenject
         }
     }
 
-    public class PlaceholderFactory<TValue> : Factory<TValue>
-    {
-    }
-
-    public class PlaceholderFactory<TParam1, TValue> : Factory<TParam1, TValue>
-    {
-    }
-
     public class ZenjectException : Exception
     {
         public ZenjectException(string message) : base(message)
@@ -128,7 +120,6 @@ namespace Zenject
         internal bool single;
         internal Object prefab;
         internal Func<DiContainer, object> method;
-        internal bool newGameObject;
         internal object cached;
         internal bool resolved;
     }
@@ -175,37 +166,9 @@ namespace Zenject
             return this;
         }
 
-        public ConcreteBinder FromNewComponentOnNewGameObject()
-        {
-            binding.newGameObject = true;
-            return this;
-        }
-
-        public ConcreteBinder FromNew()
-        {
-            return this;
-        }
-
         public ConcreteBinder AsSingle()
         {
             binding.single = true;
-            return this;
-        }
-
-        public ConcreteBinder AsCached()
-        {
-            return AsSingle();
-        }
-
-        public ConcreteBinder AsTransient()
-        {
-            binding.single = false;
-            return this;
-        }
-
-        public ConcreteBinder NonLazy()
-        {
-            container.nonLazy.Add(binding);
             return this;
         }
     }
@@ -256,11 +219,6 @@ namespace Zenject
         public ConcreteBinder BindInstance<TContract>(TContract instance)
         {
             return Bind<TContract>().FromInstance(instance);
-        }
-
-        public ConcreteBinder BindInterfacesTo<T>()
-        {
-            return new ConcreteBinder(this, NewBinding(typeof(T).GetInterfaces(), typeof(T))).AsSingle();
         }
 
         public ConcreteBinder BindInterfacesAndSelfTo<T>()
@@ -314,11 +272,6 @@ namespace Zenject
                     return;
                 }
             }
-        }
-
-        public bool HasBinding<TContract>()
-        {
-            return bindings.ContainsKey(typeof(TContract));
         }
 
         public TContract Resolve<TContract>()
@@ -580,16 +533,6 @@ namespace Zenject
             Component component = gameObject.AddComponent(type);
             Inject(component, extraArgs);
             return component;
-        }
-
-        public T InstantiateComponentOnNewGameObject<T>() where T : Component
-        {
-            return InstantiateComponent<T>(new GameObject(typeof(T).Name));
-        }
-
-        internal IEnumerable<Binding> BindingsOf(Type contract)
-        {
-            return bindings.TryGetValue(contract, out List<Binding> list) ? list : Enumerable.Empty<Binding>();
         }
     }
 
