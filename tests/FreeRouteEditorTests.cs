@@ -250,7 +250,7 @@ public class FreeRouteEditorTests
 
     private static string ScriptFolder()
     {
-        return Path.Combine(Path.GetTempPath(), "FreeRouteEditorTests_" + Guid.NewGuid().ToString("N"));
+        return Path.Combine(AppContext.BaseDirectory, "FreeRouteEditorTests_" + Guid.NewGuid().ToString("N"));
     }
 
     [Fact]

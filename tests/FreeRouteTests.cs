@@ -57,7 +57,7 @@ public class FreeRouteTests
     /// <summary>Builds the scene for an exercise of these routes and plays them all.</summary>
     private static FreeRouteRuntimeManager Play(params string[] routes)
     {
-        string path = Path.Combine(Path.GetTempPath(), "FreeRouteTests_" + Guid.NewGuid().ToString("N") + ".xml");
+        string path = Path.Combine(AppContext.BaseDirectory, "FreeRouteTests_" + Guid.NewGuid().ToString("N") + ".xml");
         File.WriteAllText(path, "<TrainingManagerExercise><freeRoutes>" + string.Concat(routes) + "</freeRoutes></TrainingManagerExercise>");
         FreeRouteRuntimeManager manager = Exercise(path);
         File.Delete(path);
@@ -307,7 +307,7 @@ public class FreeRouteTests
         FreeRouteController route = manager._freeRoutes["Nodes"];
         var changes = new List<(int node, float x)>();
         int last = -1;
-        while (route.playRoute)
+        for (int frame = 0; frame < 2000 && route.playRoute; frame++)
         {
             Engine.RunFrame();
             if (route._currentNode != last)

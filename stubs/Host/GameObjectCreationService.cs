@@ -20,10 +20,10 @@ namespace Host
             {
                 switch (name)
                 {
-                    case "Car": entity = car(); break;
-                    case "Bicycle": entity = bicycle(); break;
-                    case "Pedestrian": entity = pedestrian(); break;
-                    case "Ball": entity = ball(); break;
+                    case "Car": entity = Car(); break;
+                    case "Bicycle": entity = Bicycle(); break;
+                    case "Pedestrian": entity = Pedestrian(); break;
+                    case "Ball": entity = Ball(); break;
                     default:
                         Debug.LogError("No entity named " + name);
                         return;
@@ -41,7 +41,7 @@ namespace Host
             onCreated(spawned);
         }
 
-        private static GameObject child(GameObject parent, string name, Vector3 localPosition)
+        private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
         {
             GameObject go = new GameObject(name);
             go.transform.SetParent(parent.transform);
@@ -49,19 +49,19 @@ namespace Host
             return go;
         }
 
-        private static T mesh<T>(GameObject parent, string name, Vector3 localPosition, Vector3 size) where T : Renderer
+        private static T Mesh<T>(GameObject parent, string name, Vector3 localPosition, Vector3 size) where T : Renderer
         {
-            T renderer = child(parent, name, localPosition).AddComponent<T>();
+            T renderer = Child(parent, name, localPosition).AddComponent<T>();
             renderer.bounds = new Bounds(renderer.transform.position, size);
             return renderer;
         }
 
-        private static GameObject car()
+        private static GameObject Car()
         {
             GameObject car = new GameObject();
-            MeshRenderer body = mesh<MeshRenderer>(car, "Body", new Vector3(0f, 0.8f, 0f), new Vector3(1.8f, 1.4f, 4.2f));
-            GameObject dipLightPivot = child(car, "DipLightPivot", new Vector3(0f, 0.7f, 2.1f));
-            child(dipLightPivot, "DipLights", Vector3.zero);
+            MeshRenderer body = Mesh<MeshRenderer>(car, "Body", new Vector3(0f, 0.8f, 0f), new Vector3(1.8f, 1.4f, 4.2f));
+            GameObject dipLightPivot = Child(car, "DipLightPivot", new Vector3(0f, 0.7f, 2.1f));
+            Child(dipLightPivot, "DipLights", Vector3.zero);
             var graphics = car.AddComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             graphics.DipLightPivot = dipLightPivot.transform;
             graphics.ChasisRenderer = body;
@@ -69,34 +69,34 @@ namespace Host
             var pivots = new List<WheelsPivotDescriptor.WheelPivot>();
             foreach (var (name, x, z) in new[] { ("Wheel_FL", -0.8f, 1.3f), ("Wheel_FR", 0.8f, 1.3f), ("Wheel_RL", -0.8f, -1.3f), ("Wheel_RR", 0.8f, -1.3f) })
             {
-                GameObject pivot = child(car, name, new Vector3(x, 0.35f, z));
-                mesh<MeshRenderer>(pivot, "Mesh", Vector3.zero, new Vector3(0.25f, 0.7f, 0.7f));
+                GameObject pivot = Child(car, name, new Vector3(x, 0.35f, z));
+                Mesh<MeshRenderer>(pivot, "Mesh", Vector3.zero, new Vector3(0.25f, 0.7f, 0.7f));
                 pivots.Add(new WheelsPivotDescriptor.WheelPivot { TransformPivot = pivot.transform });
             }
             wheels.TransformPivots = pivots.ToArray();
             return car;
         }
 
-        private static GameObject bicycle()
+        private static GameObject Bicycle()
         {
             GameObject bicycle = new GameObject();
-            mesh<MeshRenderer>(bicycle, "Frame", new Vector3(0f, 0.5f, 0f), new Vector3(0.5f, 1f, 1.8f));
-            child(bicycle, "Rider", Vector3.zero).AddComponent<Animator>();
+            Mesh<MeshRenderer>(bicycle, "Frame", new Vector3(0f, 0.5f, 0f), new Vector3(0.5f, 1f, 1.8f));
+            Child(bicycle, "Rider", Vector3.zero).AddComponent<Animator>();
             return bicycle;
         }
 
-        private static GameObject pedestrian()
+        private static GameObject Pedestrian()
         {
             GameObject pedestrian = new GameObject();
             pedestrian.AddComponent<Animator>().enabled = false;
-            mesh<SkinnedMeshRenderer>(pedestrian, "Body", new Vector3(0f, 0.9f, 0f), new Vector3(0.5f, 1.8f, 0.3f));
+            Mesh<SkinnedMeshRenderer>(pedestrian, "Body", new Vector3(0f, 0.9f, 0f), new Vector3(0.5f, 1.8f, 0.3f));
             return pedestrian;
         }
 
-        private static GameObject ball()
+        private static GameObject Ball()
         {
             GameObject ball = new GameObject();
-            mesh<MeshRenderer>(ball, "Sphere", new Vector3(0f, 0.25f, 0f), new Vector3(0.5f, 0.5f, 0.5f));
+            Mesh<MeshRenderer>(ball, "Sphere", new Vector3(0f, 0.25f, 0f), new Vector3(0.5f, 0.5f, 0.5f));
             return ball;
         }
     }

@@ -33,26 +33,33 @@ namespace Host
             return _actions.TryGetValue(action, out var id) ? id : -1;
         }
 
+        // Scripts subscribe from their own thread while the host presses on the main one.
         public void SubscribeButtonPressed(Action<InputEventData> onPressed, int actionId, Priority priority = Priority.LOW)
         {
-            if (!_subscribers.TryGetValue(actionId, out var list))
+            lock (_subscribers)
             {
-                list = new List<(Action<InputEventData> onPressed, Priority priority)>();
-                _subscribers.Add(actionId, list);
-            }
+                if (!_subscribers.TryGetValue(actionId, out var list))
+                {
+                    list = new List<(Action<InputEventData> onPressed, Priority priority)>();
+                    _subscribers.Add(actionId, list);
+                }
 
-            int index = list.FindIndex(s => s.priority < priority);
-            list.Insert(index < 0 ? list.Count : index, (onPressed, priority));
+                int index = list.FindIndex(s => s.priority < priority);
+                list.Insert(index < 0 ? list.Count : index, (onPressed, priority));
+            }
         }
 
         public void UnsubscribeButtonPressed(Action<InputEventData> onPressed, int actionId)
         {
-            if (_subscribers.TryGetValue(actionId, out var list))
+            lock (_subscribers)
             {
-                int index = list.FindIndex(s => s.onPressed == onPressed);
-                if (index >= 0)
+                if (_subscribers.TryGetValue(actionId, out var list))
                 {
-                    list.RemoveAt(index);
+                    int index = list.FindIndex(s => s.onPressed == onPressed);
+                    if (index >= 0)
+                    {
+                        list.RemoveAt(index);
+                    }
                 }
             }
         }
@@ -62,7 +69,10 @@ namespace Host
         /// </summary>
         public int SubscriberCount(int actionId)
         {
-            return _subscribers.TryGetValue(actionId, out var list) ? list.Count : 0;
+            lock (_subscribers)
+            {
+                return _subscribers.TryGetValue(actionId, out var list) ? list.Count : 0;
+            }
         }
 
         public void Press(string action)
@@ -72,13 +82,18 @@ namespace Host
 
         public void Press(int actionId)
         {
-            if (!_subscribers.TryGetValue(actionId, out var list))
+            (Action<InputEventData> onPressed, Priority priority)[] subscribers;
+            lock (_subscribers)
             {
-                return;
+                if (!_subscribers.TryGetValue(actionId, out var list))
+                {
+                    return;
+                }
+                subscribers = list.ToArray();
             }
 
             var data = new InputEventData(actionId);
-            foreach (var subscriber in list.ToArray())
+            foreach (var subscriber in subscribers)
             {
                 subscriber.onPressed(data);
             }

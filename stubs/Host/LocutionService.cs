@@ -12,7 +12,7 @@ namespace Host
         /// <summary>
         /// How long each locution lasts, in seconds.
         /// </summary>
-        public float Duration = 0.5f;
+        public float Duration = 2f;
 
         public readonly List<string> Spoken = new List<string>();
 
@@ -20,31 +20,31 @@ namespace Host
 
         public event Action OnSpeaked;
 
-        public string Speaking { get; private set; }
+        private string speaking;
 
         public void Speak(string id)
         {
             Spoken.Add(id);
-            Speaking = id;
+            speaking = id;
             remaining = Duration;
         }
 
         public void Stop()
         {
-            Speaking = null;
+            speaking = null;
             remaining = -1f;
         }
 
         private void Update()
         {
-            if (Speaking == null)
+            if (speaking == null)
             {
                 return;
             }
             remaining -= Time.deltaTime;
             if (remaining <= 0f)
             {
-                Speaking = null;
+                speaking = null;
                 OnSpeaked?.Invoke();
             }
         }

@@ -10,15 +10,6 @@ namespace BraveTia.Machine
     {
         public ClassMethodAttribute(string returnType, string parameters, string description)
         {
-            ReturnType = returnType;
-            Parameters = parameters;
-            Description = description;
         }
-
-        public string ReturnType { get; }
-
-        public string Parameters { get; }
-
-        public string Description { get; }
     }
 }
