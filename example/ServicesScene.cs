@@ -53,7 +53,6 @@ namespace Example
             scene.FrameRate = services.AddComponent<FrameRateService>();
             scene.FrameRate.FpsCounter = scene.FpsCounter;
             scene.FrameRate.FrameRateSetting = ScriptableObject.CreateInstance<FrameRateSetting>();
-            container.Bind<IFrameRateService>().FromInstance(scene.FrameRate);
             container.Inject(scene.FrameRate);
             scene.EditorCamera = container.Resolve<TrainingManagerEditorCameraService>();
 

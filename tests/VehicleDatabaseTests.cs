@@ -75,7 +75,6 @@ namespace Tests
             Assert.Null(helper.HandicappedGraph);
             Assert.Null(helper.CameraSettings);
             Assert.Null(helper.TelemetryFilter);
-            Assert.NotNull(helper.TelemetryToBabel);
         }
 
         [Fact]

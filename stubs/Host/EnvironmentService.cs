@@ -6,17 +6,10 @@ namespace Host
 {
     public class EnvironmentService : HostService, IEnvironmentService
     {
-        public EnvironmentService(bool ready = true) : base(ready)
-        {
-        }
-
         public event EnvConfiguration OnEnvConfiguration;
-
-        public IEnvironmentConfiguration Current { get; private set; }
 
         public void Configure(IEnvironmentConfiguration configuration)
         {
-            Current = configuration;
             OnEnvConfiguration?.Invoke(configuration);
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for the simulator's input service (keyboard, wheel and pedal devices): action names map
-// to ids; the host presses an action and its subscribers are called, highest priority first, over a
-// copy of the list, since a handler may unsubscribe itself.
+// to ids; the host presses an action and its subscribers are called over a copy of the list, since a
+// handler may unsubscribe itself.
 using System;
 using System.Collections.Generic;
 using TellaDor.Services;
@@ -18,12 +18,8 @@ namespace Host
             { "FPSCounter", FPSCounter }
         };
 
-        private readonly Dictionary<int, List<(Action<InputEventData> onPressed, Priority priority)>> _subscribers =
-            new Dictionary<int, List<(Action<InputEventData> onPressed, Priority priority)>>();
-
-        public InputService(bool ready = true) : base(ready)
-        {
-        }
+        private readonly Dictionary<int, List<Action<InputEventData>>> _subscribers =
+            new Dictionary<int, List<Action<InputEventData>>>();
 
         /// <summary>
         /// The id of a named action, -1 for a name the devices do not know.
@@ -34,18 +30,17 @@ namespace Host
         }
 
         // Scripts subscribe from their own thread while the host presses on the main one.
-        public void SubscribeButtonPressed(Action<InputEventData> onPressed, int actionId, Priority priority = Priority.LOW)
+        public void SubscribeButtonPressed(Action<InputEventData> onPressed, int actionId)
         {
             lock (_subscribers)
             {
                 if (!_subscribers.TryGetValue(actionId, out var list))
                 {
-                    list = new List<(Action<InputEventData> onPressed, Priority priority)>();
+                    list = new List<Action<InputEventData>>();
                     _subscribers.Add(actionId, list);
                 }
 
-                int index = list.FindIndex(s => s.priority < priority);
-                list.Insert(index < 0 ? list.Count : index, (onPressed, priority));
+                list.Add(onPressed);
             }
         }
 
@@ -55,11 +50,7 @@ namespace Host
             {
                 if (_subscribers.TryGetValue(actionId, out var list))
                 {
-                    int index = list.FindIndex(s => s.onPressed == onPressed);
-                    if (index >= 0)
-                    {
-                        list.RemoveAt(index);
-                    }
+                    list.Remove(onPressed);
                 }
             }
         }
@@ -82,7 +73,7 @@ namespace Host
 
         public void Press(int actionId)
         {
-            (Action<InputEventData> onPressed, Priority priority)[] subscribers;
+            Action<InputEventData>[] subscribers;
             lock (_subscribers)
             {
                 if (!_subscribers.TryGetValue(actionId, out var list))
@@ -95,7 +86,7 @@ namespace Host
             var data = new InputEventData(actionId);
             foreach (var subscriber in subscribers)
             {
-                subscriber.onPressed(data);
+                subscriber(data);
             }
         }
     }

@@ -9,7 +9,7 @@ namespace Host
 {
     public class VehicleService : HostService, IVehicleService
     {
-        public VehicleService(IVehicle mainVehicle, bool ready = true) : base(ready)
+        public VehicleService(IVehicle mainVehicle)
         {
             MainVehicle = mainVehicle;
         }
@@ -44,11 +44,8 @@ namespace Host
     {
         public event Action OnLoadChanged;
 
-        public float Load { get; private set; }
-
         public void SetLoad(float load)
         {
-            Load = load;
             OnLoadChanged?.Invoke();
         }
     }

@@ -8,13 +8,8 @@ namespace TellaDor.Factories
     /// </summary>
     public class CamParams
     {
-        public IConfiguration Configuration { get; }
-        public IExerciseConfiguration ExerciseConfiguration { get; }
-
         public CamParams(IConfiguration configuration, IExerciseConfiguration exerciseConfiguration)
         {
-            Configuration = configuration;
-            ExerciseConfiguration = exerciseConfiguration;
         }
     }
 }

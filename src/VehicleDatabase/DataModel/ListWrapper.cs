@@ -21,10 +21,6 @@ namespace VehicleDatabase.DataModel
             {
                 return list[index];
             }
-            set
-            {
-                list[index] = value;
-            }
         }
 
         public int Count

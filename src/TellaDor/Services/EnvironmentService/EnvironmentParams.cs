@@ -8,9 +8,7 @@ namespace TellaDor.Services.EnvironmentService
     {
         public enum TVegetation
         {
-            DEFAULT,
-            DRY,
-            LUSH
+            DEFAULT
         }
 
         public enum TIntensity

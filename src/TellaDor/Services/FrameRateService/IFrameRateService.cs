@@ -8,6 +8,5 @@ namespace TellaDor.Services.FrameRateService
     public interface IFrameRateService : ISceneService, IService
     {
         void SubscribeCamera(Camera camera, Priority renderPriority, Renderer rearviewRenderer);
-        void EnableCameras(bool enable);
     }
 }

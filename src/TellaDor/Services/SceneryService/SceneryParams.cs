@@ -10,7 +10,6 @@ namespace TellaDor.Services.SceneryService
         {
             DEFAULT,
             URBAN,
-            INTERURBAN,
             HIGHWAY
         }
 
