@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float DeltaTime = 0.02f;
 
         internal static readonly List<GameObject> GameObjects = new List<GameObject>();
-        internal static readonly List<(float at, Action action)> Delayed = new List<(float, Action)>();
         private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -32,7 +31,6 @@ namespace UnityEngine
                 }
             }
             GameObjects.Clear();
-            Delayed.Clear();
             destroyQueue.Clear();
             FrameCount = 0;
             DeltaTime = 0.02f;
@@ -42,7 +40,6 @@ namespace UnityEngine
             Screen.height = 1080;
             GUILayout.Reset();
             Debug.Messages.Clear();
-            Random.InitState(0);
         }
 
         /// <summary>Takes a built hierarchy out of the scene, as a prefab asset is: it is not run, found or
@@ -74,12 +71,6 @@ namespace UnityEngine
         {
             FrameCount++;
             Time.Advance(DeltaTime);
-
-            foreach (var delayed in Delayed.Where(d => d.at <= Time.time).ToList())
-            {
-                Delayed.Remove(delayed);
-                delayed.action();
-            }
 
             List<MonoBehaviour> behaviours = Active().ToList();
             foreach (MonoBehaviour mb in behaviours)
@@ -282,66 +273,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : WaitForSeconds
-    {
-        public WaitForSecondsRealtime(float seconds) : base(seconds)
-        {
-        }
-    }
-
-    public class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
     /// <summary>A running coroutine: a stack of enumerators stepped once a frame after Update.</summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -409,7 +340,7 @@ namespace UnityEngine
     /// <summary>Object.Instantiate: clones a hierarchy, copies serialized fields, remaps inner references.</summary>
     internal static class Cloner
     {
-        public static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        public static Object Clone(Object original, Transform parent)
         {
             if (original is ScriptableObject so)
             {
@@ -430,26 +361,16 @@ namespace UnityEngine
             }
             clone.name = source.name + "(Clone)";
             Transform t = clone.transform;
-            Vector3 worldPosition = position ?? source.transform.position;
-            Quaternion worldRotation = rotation ?? source.transform.rotation;
             if (!ReferenceEquals(parent, null))
             {
                 t.LinkParent(parent);
-                if (position == null && !worldSpace)
-                {
-                    t.localPosition = source.transform.localPosition;
-                    t.localRotation = source.transform.localRotation;
-                }
-                else
-                {
-                    t.position = worldPosition;
-                    t.rotation = worldRotation;
-                }
+                t.localPosition = source.transform.localPosition;
+                t.localRotation = source.transform.localRotation;
             }
             else
             {
-                t.position = worldPosition;
-                t.rotation = worldRotation;
+                t.position = source.transform.position;
+                t.rotation = source.transform.rotation;
             }
             List<GameObject> all = clone.Hierarchy().ToList();
             Engine.GameObjects.AddRange(all);
@@ -467,7 +388,6 @@ namespace UnityEngine
         {
             var go = new GameObject(source.name, false);
             go.layer = source.layer;
-            go.tag = source.tag;
             go.active = source.activeSelf;
             map[source] = go;
             foreach (Component c in source.components)

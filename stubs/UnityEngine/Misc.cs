@@ -47,22 +47,6 @@ namespace UnityEngine
         public SpaceAttribute()
         {
         }
-
-        public SpaceAttribute(float height)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute
-    {
-        public TextAreaAttribute()
-        {
-        }
-
-        public TextAreaAttribute(int minLines, int maxLines)
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -71,27 +55,6 @@ namespace UnityEngine
         public string fileName;
         public string menuName;
         public int order;
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public RequireComponent(Type type)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public sealed class ContextMenu : Attribute
-    {
-        public ContextMenu(string itemName)
-        {
-        }
     }
 
     /// <summary>
@@ -124,17 +87,6 @@ namespace UnityEngine
             loaded[path] = asset;
             return asset;
         }
-
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path) as T;
-        }
-
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object asset = Load(path);
-            return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-        }
     }
 
     public static class Application
@@ -155,17 +107,7 @@ namespace UnityEngine
             Write("", message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write("", message);
-        }
-
         public static void LogError(object message)
-        {
-            Write("Error: ", message);
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write("Error: ", message);
         }
@@ -173,14 +115,6 @@ namespace UnityEngine
         public static void LogException(Exception exception)
         {
             Write("Exception: ", exception);
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
-        {
         }
 
         private static void Write(string level, object message)
@@ -244,7 +178,6 @@ namespace UnityEngine
 
     public class GUISkin
     {
-        public GUIStyle button = new GUIStyle();
         public GUIStyle box = new GUIStyle();
     }
 
@@ -255,24 +188,12 @@ namespace UnityEngine
     public static class GUI
     {
         public static GUISkin skin = new GUISkin();
-        public static Color color = Color.white;
-
-        public static void Label(Rect position, string text)
-        {
-            GUILayout.Label(text);
-        }
-
-        public static bool Button(Rect position, string text)
-        {
-            return GUILayout.Button(text);
-        }
     }
 
-    /// <summary>Keeps the labels and buttons a frame drew; a button the host pressed returns true once.</summary>
+    /// <summary>Keeps the labels a frame drew; a button the host pressed returns true once.</summary>
     public static class GUILayout
     {
         public static readonly List<string> Drawn = new List<string>();
-        public static readonly List<string> DrawnButtons = new List<string>();
         private static readonly HashSet<string> pressed = new HashSet<string>();
 
         /// <summary>The host clicks the button with this text: the next time it is drawn, it returns true.</summary>
@@ -284,7 +205,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             Drawn.Clear();
-            DrawnButtons.Clear();
         }
 
         internal static void Reset()
@@ -298,21 +218,12 @@ namespace UnityEngine
             Drawn.Add(text);
         }
 
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            Drawn.Add(text);
-        }
-
         public static bool Button(string text, params GUILayoutOption[] options)
         {
-            DrawnButtons.Add(text);
             return pressed.Remove(text);
         }
 
-        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static void Space(float pixels) { }
     }
 }

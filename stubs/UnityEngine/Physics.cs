@@ -1,15 +1,12 @@
 // Stand-in for Unity's physics queries: Physics.Raycast against the enabled BoxColliders of active objects,
 // taken as world axis-aligned boxes; LayerMask over the project's layer table.
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
     public class Collider : Component
     {
         public bool enabled = true;
-        public PhysicMaterial sharedMaterial;
     }
 
     public class BoxCollider : Collider
@@ -33,65 +30,16 @@ namespace UnityEngine
     {
     }
 
-    public struct Ray
-    {
-        public Vector3 origin;
-        private Vector3 dir;
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            dir = direction.normalized;
-        }
-
-        public Vector3 direction
-        {
-            get { return dir; }
-            set { dir = value.normalized; }
-        }
-    }
-
     public struct RaycastHit
     {
         public Vector3 point;
         public Vector3 normal;
         public float distance;
-        public Collider collider;
-
-        public Transform transform
-        {
-            get { return collider == null ? null : collider.transform; }
-        }
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(origin, direction, out RaycastHit _, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
@@ -112,7 +60,7 @@ namespace UnityEngine
                 if (Intersect(origin, dir, box.bounds, out float distance, out Vector3 normal) && distance <= maxDistance && (!found || distance < hitInfo.distance))
                 {
                     found = true;
-                    hitInfo = new RaycastHit { point = origin + dir * distance, normal = normal, distance = distance, collider = box };
+                    hitInfo = new RaycastHit { point = origin + dir * distance, normal = normal, distance = distance };
                 }
             }
             return found;
@@ -169,14 +117,9 @@ namespace UnityEngine
             { "P_Ground", 8 }, { "P_SandTerrain", 9 }, { "P_GroundTerrain", 10 },
         };
 
-        public int value;
-
         public static int NameToLayer(string layerName)
         {
             return layers.TryGetValue(layerName, out int layer) ? layer : -1;
         }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 }

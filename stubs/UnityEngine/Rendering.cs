@@ -10,26 +10,14 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public int cullingMask = -1;
-        public float depth;
 
         /// <summary>How many times the camera was rendered by hand.</summary>
         [NonSerialized] public int RenderCount;
-
-        public static Camera main
-        {
-            get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); }
-        }
 
         public void Render()
         {
             RenderCount++;
         }
-    }
-
-    public class Material : Object
-    {
-        public Color color = Color.white;
-        private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
     }
 
     public class MaterialPropertyBlock
@@ -52,8 +40,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
-        public Material sharedMaterial;
         private Vector3 localBoundsCenter;
         private Vector3 boundsSize;
 
@@ -91,32 +77,13 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh;
-    }
-
-    public class MeshFilter : Component
-    {
-        public Mesh sharedMesh;
-
-        public Mesh mesh
-        {
-            get { return sharedMesh ?? (sharedMesh = new Mesh()); }
-            set { sharedMesh = value; }
-        }
     }
 
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
 
         public Bounds bounds { get; private set; }
-
-        public void Clear()
-        {
-            vertices = new Vector3[0];
-            triangles = new int[0];
-        }
 
         public void RecalculateBounds()
         {
@@ -138,7 +105,6 @@ namespace UnityEngine
     {
         public Vector3[] positionsArray = new Vector3[0];
         public bool useWorldSpace = true;
-        public bool loop;
 
         public int positionCount
         {
@@ -159,11 +125,6 @@ namespace UnityEngine
             mesh.vertices = positionsArray.Select(p => useWorldSpace && !useTransform ? transform.InverseTransformPoint(p) : p).ToArray();
             mesh.RecalculateBounds();
         }
-
-        public void BakeMesh(Mesh mesh, bool useTransform = false)
-        {
-            BakeMesh(mesh, Camera.main, useTransform);
-        }
     }
 
     public class RuntimeAnimatorController : Object
@@ -179,14 +140,11 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
-        public void Play(string stateName) { parameters["state:" + stateName] = true; }
     }
 
     /// <summary>A blank placeholder image.</summary>
     public class Sprite : Object
     {
-        public Rect rect;
-
         public static Sprite Create(string name)
         {
             return new Sprite { name = name };

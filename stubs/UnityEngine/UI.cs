@@ -1,8 +1,7 @@
-// Stand-in for Unity's UI, events and event-system types: images keep their sprite, a button's onClick is
-// invoked by the host as Unity's event system would on a click.
+// Stand-in for Unity's UI, events and event-system types: images keep their sprite, a UnityEvent calls the
+// listeners wired to it in the inspector.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
@@ -55,17 +54,11 @@ namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
     {
-        public Color color = Color.white;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-    }
-
-    public class Text : Graphic
-    {
-        public string text = "";
     }
 
     [Serializable]
@@ -78,23 +71,10 @@ namespace UnityEngine.UI
     public class Selectable : Behaviour
     {
         public SpriteState spriteState;
-        public Graphic targetGraphic;
-
-        public Image image
-        {
-            get { return targetGraphic as Image; }
-            set { targetGraphic = value; }
-        }
     }
 
     public class Button : Selectable
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 }
 
@@ -109,8 +89,6 @@ namespace UnityEngine.EventSystems
 
     public struct RaycastResult
     {
-        public GameObject gameObject;
-        public float distance;
         public Vector3 worldPosition;
     }
 
@@ -119,12 +97,9 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left = 0,
-            Right = 1,
-            Middle = 2,
         }
 
         public InputButton button;
-        public Vector2 position;
         public RaycastResult pointerPressRaycast;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -144,25 +119,5 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler
     {
         void OnPointerClick(PointerEventData eventData);
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
     }
 }

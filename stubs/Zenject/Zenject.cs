@@ -13,7 +13,6 @@ namespace Zenject
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Constructor | AttributeTargets.Parameter)]
     public class InjectAttribute : Attribute
     {
-        public object Id;
         public bool Optional;
     }
 
@@ -36,28 +35,9 @@ namespace Zenject
         void Tick();
     }
 
-    public interface IFactory
-    {
-    }
-
-    public interface IFactory<TValue> : IFactory
-    {
-        TValue Create();
-    }
-
-    public interface IFactory<TParam1, TValue> : IFactory
-    {
-        TValue Create(TParam1 param);
-    }
-
-    public interface IFactory<TParam1, TParam2, TValue> : IFactory
+    public interface IFactory<TParam1, TParam2, TValue>
     {
         TValue Create(TParam1 param1, TParam2 param2);
-    }
-
-    public interface IFactory<TParam1, TParam2, TParam3, TValue> : IFactory
-    {
-        TValue Create(TParam1 param1, TParam2 param2, TParam3 param3);
     }
 
     /// <summary>Base of the factories: the container hands it how to make its value.</summary>
@@ -71,7 +51,7 @@ namespace Zenject
         }
     }
 
-    public class Factory<TValue> : FactoryBase<TValue>, IFactory<TValue>
+    public class Factory<TValue> : FactoryBase<TValue>
     {
         public virtual TValue Create()
         {
@@ -79,7 +59,7 @@ namespace Zenject
         }
     }
 
-    public class Factory<TParam1, TValue> : FactoryBase<TValue>, IFactory<TParam1, TValue>
+    public class Factory<TParam1, TValue> : FactoryBase<TValue>
     {
         public virtual TValue Create(TParam1 param)
         {
@@ -87,15 +67,7 @@ namespace Zenject
         }
     }
 
-    public class Factory<TParam1, TParam2, TValue> : FactoryBase<TValue>, IFactory<TParam1, TParam2, TValue>
-    {
-        public virtual TValue Create(TParam1 param1, TParam2 param2)
-        {
-            return CreateInternal(param1, param2);
-        }
-    }
-
-    public class Factory<TParam1, TParam2, TParam3, TValue> : FactoryBase<TValue>, IFactory<TParam1, TParam2, TParam3, TValue>
+    public class Factory<TParam1, TParam2, TParam3, TValue> : FactoryBase<TValue>
     {
         public virtual TValue Create(TParam1 param1, TParam2 param2, TParam3 param3)
         {
@@ -113,7 +85,6 @@ namespace Zenject
     /// <summary>One binding: how a contract is resolved.</summary>
     public class Binding
     {
-        internal readonly List<Type> contracts = new List<Type>();
         internal Type concrete;
         internal object instance;
         internal bool hasInstance;
@@ -189,14 +160,12 @@ namespace Zenject
     {
         private readonly Dictionary<Type, List<Binding>> bindings = new Dictionary<Type, List<Binding>>();
         private readonly HashSet<object> injected = new HashSet<object>(ReferenceEqualityComparer.Instance);
-        internal readonly List<Binding> nonLazy = new List<Binding>();
 
         private Binding NewBinding(IEnumerable<Type> contracts, Type concrete)
         {
             var binding = new Binding { concrete = concrete };
             foreach (Type contract in contracts)
             {
-                binding.contracts.Add(contract);
                 if (!bindings.TryGetValue(contract, out List<Binding> list))
                 {
                     bindings[contract] = list = new List<Binding>();
@@ -209,11 +178,6 @@ namespace Zenject
         public ConcreteBinder<TContract> Bind<TContract>()
         {
             return new ConcreteBinder<TContract>(this, NewBinding(new[] { typeof(TContract) }, typeof(TContract)));
-        }
-
-        public ConcreteBinder Bind(Type contract)
-        {
-            return new ConcreteBinder(this, NewBinding(new[] { contract }, contract));
         }
 
         public ConcreteBinder BindInstance<TContract>(TContract instance)
@@ -232,11 +196,6 @@ namespace Zenject
         }
 
         public ConcreteBinder BindFactory<TParam1, TValue, TFactory>() where TFactory : FactoryBase<TValue>
-        {
-            return BindFactoryOf(typeof(TValue), typeof(TFactory));
-        }
-
-        public ConcreteBinder BindFactory<TParam1, TParam2, TValue, TFactory>() where TFactory : FactoryBase<TValue>
         {
             return BindFactoryOf(typeof(TValue), typeof(TFactory));
         }
@@ -286,11 +245,6 @@ namespace Zenject
                 throw new ZenjectException("Unable to resolve '" + contract.Name + "'.");
             }
             return value;
-        }
-
-        public TContract TryResolve<TContract>() where TContract : class
-        {
-            return TryResolve(typeof(TContract), out object value) ? (TContract)value : null;
         }
 
         public List<TContract> ResolveAll<TContract>()
@@ -369,16 +323,6 @@ namespace Zenject
                 binding.resolved = true;
             }
             return value;
-        }
-
-        public T Instantiate<T>()
-        {
-            return (T)Instantiate(typeof(T), new object[0]);
-        }
-
-        public T Instantiate<T>(IEnumerable<object> extraArgs)
-        {
-            return (T)Instantiate(typeof(T), extraArgs);
         }
 
         /// <summary>Makes an object through its [Inject] constructor (or the one with most parameters), then injects it.</summary>
@@ -485,16 +429,6 @@ namespace Zenject
             }
         }
 
-        public GameObject InstantiatePrefab(Object prefab)
-        {
-            return InstantiatePrefab(prefab, null, new object[0]);
-        }
-
-        public GameObject InstantiatePrefab(Object prefab, Transform parent)
-        {
-            return InstantiatePrefab(prefab, parent, new object[0]);
-        }
-
         /// <summary>Clones the prefab and injects every component of the clone, the extra arguments first.</summary>
         public GameObject InstantiatePrefab(Object prefab, Transform parent, IEnumerable<object> extraArgs)
         {
@@ -508,11 +442,6 @@ namespace Zenject
             return go;
         }
 
-        public T InstantiatePrefabForComponent<T>(Object prefab)
-        {
-            return InstantiatePrefabForComponent<T>(prefab, null, new object[0]);
-        }
-
         public T InstantiatePrefabForComponent<T>(Object prefab, Transform parent)
         {
             return InstantiatePrefabForComponent<T>(prefab, parent, new object[0]);
@@ -521,11 +450,6 @@ namespace Zenject
         public T InstantiatePrefabForComponent<T>(Object prefab, Transform parent, IEnumerable<object> extraArgs)
         {
             return InstantiatePrefab(prefab, parent, extraArgs).GetComponentInChildren<T>(true);
-        }
-
-        public T InstantiateComponent<T>(GameObject gameObject) where T : Component
-        {
-            return (T)InstantiateComponent(typeof(T), gameObject, new object[0]);
         }
 
         public Component InstantiateComponent(Type type, GameObject gameObject, IEnumerable<object> extraArgs)
@@ -564,8 +488,8 @@ namespace Zenject
     public static class SceneContext
     {
         /// <summary>
-        /// Installs the bindings, injects every MonoBehaviour of the scene, resolves the non-lazy bindings, calls
-        /// Initialize on each bound IInitializable and ticks each bound ITickable every frame.
+        /// Installs the bindings, injects every MonoBehaviour of the scene, calls Initialize on each bound
+        /// IInitializable and ticks each bound ITickable every frame.
         /// </summary>
         public static TickableManager Run(DiContainer container, params MonoInstaller[] installers)
         {
@@ -577,10 +501,6 @@ namespace Zenject
             foreach (MonoBehaviour mb in Object.FindObjectsOfType<MonoBehaviour>(true))
             {
                 container.Inject(mb);
-            }
-            foreach (Binding binding in container.nonLazy.ToList())
-            {
-                container.Create(binding, new object[0]);
             }
             foreach (IInitializable initializable in container.ResolveAll<IInitializable>())
             {
