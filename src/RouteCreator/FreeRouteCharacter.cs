@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using Id = VehicleFactory.TrafficVehicleInfo.Id;
-using Random = UnityEngine.Random;
 using System.Linq.Expressions;
 using Zenject;
 using Object = UnityEngine.Object;

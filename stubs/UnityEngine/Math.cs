@@ -1,4 +1,4 @@
-// Stand-in for Unity's math types (Vector2, Vector3, Quaternion, Mathf, Color, Rect, Bounds, Random), with
+// Stand-in for Unity's math types (Vector2, Vector3, Quaternion, Mathf, Color, Rect, Bounds), with
 // Unity's conventions: left-handed, Euler angles applied Z, then X, then Y, degrees.
 using System;
 using System.Globalization;
@@ -411,10 +411,5 @@ namespace UnityEngine
             center = (lo + hi) * 0.5f;
             size = hi - lo;
         }
-    }
-
-    /// <summary>Only named by the project (a using alias); nothing draws from it.</summary>
-    public static class Random
-    {
     }
 }
