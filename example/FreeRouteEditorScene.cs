@@ -7,9 +7,7 @@ using Host;
 using RouteCreator;
 using TellaDor;
 using TellaDor.Contexts.Controllers;
-using TellaDor.Factories;
 using TellaDor.Services;
-using TellaDor.Services.AWSCamera;
 using TellaDor.Services.TrainingManager;
 using TellaDor.SimulatorModes;
 using TrainingManager;
@@ -45,10 +43,7 @@ namespace Example
             var container = new DiContainer();
             FreeRoutesInstaller installer = FreeRouteScene.BuildCommon(container, Mode.TrainingManager);
 
-            container.Bind<IVegetationService>().FromInstance(new VegetationService());
-            container.Bind<TellaDor.Configuration.IConfiguration>().FromInstance(new SimulatorConfiguration());
-            container.Bind<IFactory<LogicCameraSetting, CamParams, ILogicCamera>>().To<LogicCameraFactory>().AsSingle();
-            container.BindInterfacesAndSelfTo<TrainingManagerEditorCameraService>().AsSingle();
+            ServicesScene.BindEditorCamera(container, new VegetationService());
 
             scene.GlobalService = new TrainingManagerEditorGlobalService { Exercise = exercise };
             scene.SceneService = new TrainingManagerEditorSceneService { ItemOptionsPanel = new GameObject("ItemOptionsPanel") };

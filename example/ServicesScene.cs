@@ -34,6 +34,18 @@ namespace Example
         public TrainingManagerEditorCameraService EditorCamera;
         public ScenesDataSetting ScenesData;
 
+        /// <summary>
+        /// Binds the editor camera service with what it is made with: the vegetation renderer, the
+        /// configuration and the logic camera factory.
+        /// </summary>
+        public static void BindEditorCamera(DiContainer container, VegetationService vegetation)
+        {
+            container.Bind<IVegetationService>().FromInstance(vegetation);
+            container.Bind<TellaDor.Configuration.IConfiguration>().FromInstance(new SimulatorConfiguration());
+            container.Bind<IFactory<LogicCameraSetting, CamParams, ILogicCamera>>().To<LogicCameraFactory>().AsSingle();
+            container.BindInterfacesAndSelfTo<TrainingManagerEditorCameraService>().AsSingle();
+        }
+
         public static ServicesScene Build(TextWriter log)
         {
             var scene = new ServicesScene();
@@ -42,10 +54,7 @@ namespace Example
             container.Bind<IEnvironmentService>().FromInstance(scene.Environment = new EnvironmentService());
             container.Bind<IVehicleService>().FromInstance(new VehicleService(new HostVehicle(scene.Cargo = new Cargo())));
             container.Bind<IGlobalVRService>().FromInstance(new GlobalVRService());
-            container.Bind<IVegetationService>().FromInstance(scene.Vegetation = new VegetationService());
-            container.Bind<TellaDor.Configuration.IConfiguration>().FromInstance(new SimulatorConfiguration());
-            container.Bind<IFactory<LogicCameraSetting, CamParams, ILogicCamera>>().To<LogicCameraFactory>().AsSingle();
-            container.BindInterfacesAndSelfTo<TrainingManagerEditorCameraService>().AsSingle();
+            BindEditorCamera(container, scene.Vegetation = new VegetationService());
 
             // The frame-rate service's object, with its counter and setting wired as in the inspector.
             var services = new GameObject("FrameRateService");
