@@ -142,7 +142,8 @@ namespace Example
             editor.ChangeCameraMode(TellaDor.Services.TrainingManager.TmCameraModes.ORTHO);
             log.WriteLine($"B6 editor camera {editor.MainCamera.name} at {editor.MainCamera.position}, "
                 + $"FSM events [{string.Join(", ", editor.MainCamera.GetComponent<PlayMakerFSM>().ReceivedEvents)}], "
-                + $"culling mask {editor.GetCamera().cullingMask:X8}, Water layer hidden, vegetation drawn for it {scene.Vegetation.Cameras.Contains(editor.GetCamera())}, mode changed to ORTHO");
+                + $"culling mask {editor.GetCamera().cullingMask:X8}, Water layer drawn {(editor.GetCamera().cullingMask & 1 << LayerMask.NameToLayer("Water")) != 0}, "
+                + $"vegetation drawn for it {scene.Vegetation.Cameras.Contains(editor.GetCamera())}");
         }
 
         private void Update()

@@ -71,10 +71,10 @@ namespace Tests
         [Fact]
         public void HelpScreens_ShowTheVideoAndTheResultsRows()
         {
-            RunToEnd(Call("HelpScreens.PlayVideo", "intro.mp4", 0f, 0f, 640f, 480f),
+            RunToEnd(Call("HelpScreens.PlayVideo", "intro.mp4", 0f, 0f, 640f, 480f), Call("HelpScreens.PlayGif", "turn.gif", 0f, 0f, 64f, 48f, 10f, 3f),
                 Call("HelpScreens.AddResult", "Speed", "52"), Call("HelpScreens.AddResult", "Lane", "ok"),
                 Call("HelpScreens.ShowResults", 0f, 0f, 400f, 300f));
-            Assert.Contains("Video intro.mp4", Drawn());
+            Assert.Contains("Video intro.mp4 | Gif turn.gif", Drawn());
             Assert.Contains("Speed: 52 | Lane: ok", Drawn());
 
             RunToEnd(Call("HelpScreens.Hide", "video"), Call("HelpScreens.HideResults"),
@@ -202,7 +202,9 @@ namespace Tests
                 Call("Logger.ShowMessage"));
             Assert.Equal("fast", Drawn());
 
-            RunToEnd(new VariableSyntax("total", VariableOperationId.Read, parser).Compile(), Call("Logger.ShowMessage"));
+            // Declared again on a later run, the global keeps its value.
+            RunToEnd(new VariableSyntax("total", VariableOperationId.GlobalDeclaration, parser).Compile(),
+                new VariableSyntax("total", VariableOperationId.Read, parser).Compile(), Call("Logger.ShowMessage"));
             Assert.Equal("3", Drawn());
 
             RunToEnd(new VariableSyntax("speed", VariableOperationId.Read, parser).Compile(), Call("Logger.ShowMessage", "after"));

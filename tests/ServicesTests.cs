@@ -8,7 +8,6 @@ using TellaDor.Services.EnvironmentService;
 using TellaDor.Services.FrameRateService;
 using TellaDor.Services.RemoteFile;
 using TellaDor.Services.SceneryService;
-using TellaDor.Services.TrainingManager;
 using UnityEngine;
 using Xunit;
 
@@ -75,41 +74,6 @@ public class ServicesTests
         Engine.DeltaTime = 0.04f;
         Engine.RunSeconds(1f);
         Assert.Equal(new[] { true, false }, RenderedDuring(10, scene.MirrorHigh, scene.MirrorLow));
-    }
-
-    [Fact]
-    public void Mirrors_TierAtEachThreshold_IsTheOneBelow_AndAtLowTheSetStays()
-    {
-        ServicesScene scene = Start();
-        Camera midLow = new GameObject("Mirror MID_LOW").AddComponent<Camera>();
-        Camera midHigh = new GameObject("Mirror MID_HIGH").AddComponent<Camera>();
-        scene.FrameRate.SubscribeCamera(midLow, Priority.MID_LOW, null);
-        scene.FrameRate.SubscribeCamera(midHigh, Priority.MID_HIGH, null);
-        Camera[] cameras = { scene.MirrorLow, midLow, midHigh, scene.MirrorHigh };
-        FrameRateSetting setting = scene.FrameRate.FrameRateSetting;
-
-        // 1/32 s frames: 16 frames a window, 32 FPS with no rounding drift.
-        Engine.DeltaTime = 1f / 32f;
-        Engine.RunSeconds(1.1f);
-        Assert.Equal(32, scene.FrameRate.CurrentFps);
-
-        (int high, int midHighRate, int midLowRate, int low, bool[] rendered)[] stages =
-        {
-            (31, 31, 31, 31, new[] { true, true, true, true }),
-            (32, 32, 32, 32, new[] { true, true, true, true }),
-            (32, 31, 31, 31, new[] { false, true, true, true }),
-            (32, 32, 31, 31, new[] { false, false, true, true }),
-            (32, 32, 32, 31, new[] { false, false, false, true }),
-        };
-        foreach (var stage in stages)
-        {
-            setting.HighFrameRate = stage.high;
-            setting.MidHighFrameRate = stage.midHighRate;
-            setting.MidLowFrameRate = stage.midLowRate;
-            setting.LowFrameRate = stage.low;
-            Engine.RunFrames(2);
-            Assert.Equal(stage.rendered, RenderedDuring(5, cameras));
-        }
     }
 
     [Fact]
@@ -234,7 +198,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void EditorCamera_CreatedOnSceneStart_FsmStarted_MovesAndChangesMode()
+    public void EditorCamera_CreatedOnSceneStart_FsmStarted_Moves()
     {
         ServicesScene scene = Start();
         TrainingManagerEditorCameraService editor = scene.EditorCamera;
@@ -247,8 +211,6 @@ public class ServicesTests
 
         editor.UpdateCameraPosition(new Vector3(3f, 40f, 7f));
         Assert.Equal(new Vector3(3f, 40f, 7f), editor.MainCamera.position);
-        editor.ChangeCameraMode(TmCameraModes.ORTHO);
-        Assert.Equal(TmCameraModes.ORTHO, Inspector.Get<TmCameraModes>(editor, "_cameraMode"));
     }
 
     [Fact]

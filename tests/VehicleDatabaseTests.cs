@@ -112,6 +112,8 @@ namespace Tests
             trailers[0].name = "Bus";
             Assert.Equal("Trailer2", trailers.GetUniqueName("Trailer1"));
             Assert.Equal("Bus0", trailers.GetUniqueName("Bus"));
+            trailers[1].name = "Bus0";
+            Assert.Equal("Bus1", trailers.GetUniqueName("Bus"));
             Assert.Equal("Trailer0", trailers.GetUniqueName());
         }
 

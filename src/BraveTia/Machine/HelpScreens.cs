@@ -47,7 +47,7 @@ namespace BraveTia.Machine
             });
         }
 
-        [ClassMethod("void", "number xPos, number yPos, number width, number height, string name, int framesPerSecond, int seconds", "Play the exercise's gif.")]
+        [ClassMethod("void", "string name, number xPos, number yPos, number width, number height, int framesPerSecond, int seconds", "Play the exercise's gif.")]
         public void PlayGif()
         {
             // The gif takes seven arguments, so seven pops in reverse order, ending with the name.

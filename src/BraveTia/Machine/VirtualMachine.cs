@@ -132,7 +132,7 @@ namespace BraveTia.Machine
                     locals[name] = null;
                     break;
                 case VariableOperationId.GlobalDeclaration:
-                    globals[name] = null;
+                    globals.TryAdd(name, null);
                     break;
                 case VariableOperationId.Set:
                     ScopeOf(name)[name] = stack.Pop();

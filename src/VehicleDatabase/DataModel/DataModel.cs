@@ -223,9 +223,8 @@ namespace VehicleDatabase.DataModel
                 }
                 else
                 {
-                    // A name with no trailing digits gets "0" appended and is returned without
-                    // another check, so "Bus0" may already exist.
-                    name += "0";
+                    // A name with no trailing digits gets "0" appended and is checked again.
+                    return GetUniqueName(name + "0");
                 }
                 
             }
