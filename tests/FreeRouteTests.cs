@@ -175,23 +175,25 @@ public class FreeRouteTests
         Assert.Equal(10f, manager._freeRoutes["Drive"].routeData.nodes[2].maxSpeed);
         Assert.False(manager.getBackwards("Drive"));
         manager.setBackwards("Drive");
-        Assert.True(manager.getBackwards("Drive"));
+        Engine.RunFrame();
+        Assert.True(manager.getBackwards("Drive") && car.transform.forward.x < -0.9f);
         Assert.Equal("Car", manager.getEntitiy("Drive"));
 
-        // Lights: a car has them, a pedestrian has none.
+        // Lights: a car has them, a bicycle or a pedestrian has none.
         Assert.True(manager.entityHasLights("Car"));
-        Assert.False(manager.entityHasLights("Pedestrian"));
+        Assert.False(manager.entityHasLights("Pedestrian") || manager.entityHasLights("Bicycle"));
         manager.setLights("Drive", true);
         manager.setLights("Walk", true);
         Assert.True(manager.getLights("Drive") && car.lights);
         Assert.False(manager.getLights("Walk"));
 
+        // Enabled goes the ways of stop and resume: the pedestrian's animation follows.
         manager.setEnabled("Walk", false);
-        Assert.False(manager.getEnabled("Walk"));
+        Assert.False(manager.getEnabled("Walk") || walker.enabled);
         manager.setEnabled("Walk", true);
         manager.StopRouteOnHit(car.transform);
         Assert.False(manager.getEnabled("Drive"));
-        Assert.True(manager.getEnabled("Walk"));
+        Assert.True(manager.getEnabled("Walk") && walker.enabled);
     }
 
     [Fact]
@@ -202,6 +204,8 @@ public class FreeRouteTests
         Assert.Throws<KeyNotFoundException>(() => manager.getMaxSpeed("roll"));
         manager.StopRouteOnHit(new GameObject("Pedestrian").transform);
         Assert.True(manager.getEnabled("Roll"));
+        // Lights are the entity's own: a car has them with no car in the scene, an unknown entity has none.
+        Assert.True(manager.entityHasLights("Car") && !manager.entityHasLights("Truck"));
     }
 
     [Fact]
@@ -277,6 +281,7 @@ public class FreeRouteTests
             if (moved.magnitude > 0.01f)
             {
                 facing.Add((route._currentNode, Vector3.Dot(car.forward, moved.normalized)));
+                Assert.Equal(route._currentNode is 1 or 2, manager.getBackwards("Reverse"));
             }
         }
         Assert.All(facing.Where(f => f.node == 0).Skip(5), f => Assert.True(f.dot > 0.9f));
@@ -303,7 +308,8 @@ public class FreeRouteTests
     [Fact]
     public void CurrentNodeFollowsTheCharacterAcrossNodeBoundariesToTheEnd()
     {
-        FreeRouteRuntimeManager manager = Play(Straight("Nodes", "Ball", initialSpeed: 5f, max: 5f, accel: 0f));
+        FreeRouteRuntimeManager manager = Play(Straight("Nodes", "Ball", initialSpeed: 5f, max: 5f, accel: 0f),
+            Route("Slow", "Pedestrian", false, 0f, Node(0, 0f, 50f, max: 1.5f), Node(1, 6f, 50f, max: 1.5f), Node(2, 12f, 50f, max: 1.5f)));
         FreeRouteController route = manager._freeRoutes["Nodes"];
         var changes = new List<(int node, float x)>();
         int last = -1;
@@ -322,5 +328,7 @@ public class FreeRouteTests
         Assert.InRange(changes[1].x, 16f, 20.5f);
         Assert.InRange(changes[2].x, 36f, 40.5f);
         Assert.Equal(60f, route._character.transform.position.x, 2);
+        // So does a slow pedestrian, whose frames seldom turn it.
+        Assert.Equal((false, 1), (manager.getEnabled("Slow"), manager._freeRoutes["Slow"]._currentNode));
     }
 }

@@ -64,8 +64,13 @@ namespace Tests
                 Call("Operations.Concatenate"), Call("Logger.ShowMessage"));
             Assert.Equal("9254TrueFalseFalse", Drawn());
 
-            RunToEnd(Call("FreeRoute.Play", car));
-            Assert.True(scene.FreeRoutes._freeRoutes[car].playRoute);
+            // A new entity replaces the character on the route, and is read back at once.
+            var route = scene.FreeRoutes._freeRoutes[car];
+            GameObject carObject = route._character.gameObject;
+            RunToEnd(Call("FreeRoute.SetEntity", car, "Ball"), Call("FreeRoute.GetEntity", car), Call("Logger.ShowMessage"), Call("FreeRoute.Play", car));
+            Assert.Equal("Ball", Drawn());
+            Engine.RunSeconds(2f);
+            Assert.True(route.playRoute && carObject == null && route._character.isBall && route._character.distanceTraveled > 2f);
         }
 
         [Fact]

@@ -552,6 +552,9 @@ namespace RouteCreator
                 //if operation to turn is not yet to be done
                 if (currHitDist < distance && angleBetweenTwoQuaternion < angle)
                 {
+                    // Kept current here too, or a slow character's wrap at the end goes unseen.
+                    _lastBackwards = routeData.nodes[_currentNode].backwards;
+                    _lastNode = _currentNode;
                     return;
                 }
 
@@ -703,7 +706,15 @@ namespace RouteCreator
         }
         public void setRoutePlay(bool value)
         {
-            _playRoute = value;
+            // Through stop() and resume(), so a pedestrian's animation follows the route.
+            if (value)
+            {
+                resume();
+            }
+            else
+            {
+                stop();
+            }
         }
         
         /// <summary>
@@ -760,7 +771,7 @@ namespace RouteCreator
         {
             // The old character is destroyed before the new one exists, and _character is replaced
             // only in the async callback, so the lines below may act on the destroyed object.
-            _frManager.Destroy(_character.gameObject);
+            UnityEngine.Object.Destroy(_character.gameObject);
             routeData.prefab = entity;
             instantiateByName(entity);
             if (routeData.nodes.Count() >= 2)

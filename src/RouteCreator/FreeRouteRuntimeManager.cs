@@ -16,6 +16,9 @@ namespace RouteCreator
         [Inject]
         private DiContainer _container;
 
+        [Inject]
+        private FreeRoutesInstaller.FreeRouteSettings _settings;
+
         public bool startFreeRoutes
         {
             get { return _startFreeRoutes; }
@@ -113,13 +116,15 @@ namespace RouteCreator
 
         public void setEntity(string routeName, string prefabName)
         {
-            _freeRoutes[routeName].routeData.prefab = prefabName;
+            _freeRoutes[routeName].setEntity(prefabName);
         }
 
         public bool entityHasLights(string prefabName)
         {
-            // Only vehicles other than bicycles carry lights.
-            return _freeRoutes.Values.Any(route => route.routeData.prefab == prefabName && route._character.isVehicle);
+            // Only vehicles other than bicycles carry lights, as the entity's option says; an unknown
+            // name has none.
+            return _settings.characterOptions.Any(option => option.Value.Item1 == prefabName
+                && option.Value.Item2 == AssetType.vehicle && option.Key != nameof(VehicleFactory.TrafficVehicleInfo.Id.Bicycle));
         }
 
         public void setLights(string routeName, bool lights)
@@ -141,14 +146,15 @@ namespace RouteCreator
 
         public bool getBackwards(string routeName)
         {
-            // Only Reverse counts as backwards; any other direction reads as false.
-            return _freeRoutes[routeName].characterDirection == FreeRouteController.Direction.Reverse ? true : false;
+            int nodeNumber = _freeRoutes[routeName]._currentNode;
+            return _freeRoutes[routeName].routeData.nodes[nodeNumber].backwards;
         }
 
         public void setBackwards(string routeName)
         {
-            // This setter can only switch to Reverse; nothing here sets the direction back.
-            _freeRoutes[routeName].characterDirection = FreeRouteController.Direction.Reverse;
+            // This setter can only switch the current node to backwards; nothing here sets it back.
+            int nodeNumber = _freeRoutes[routeName]._currentNode;
+            _freeRoutes[routeName].routeData.nodes[nodeNumber].backwards = true;
         }
 
         public float getInitialSpeed(string routeName)

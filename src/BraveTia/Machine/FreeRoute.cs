@@ -65,16 +65,16 @@ namespace BraveTia.Machine
             });
         }
 
-        /// <summary>
-        /// Unlike the other methods, this one reads the manager directly on the script thread
-        /// instead of going through the main-thread helper.
-        /// </summary>
         [ClassMethod("string", "string routeName", "Get the moving character of the free route")]
         private void GetEntity()
         {
             var routeName = Stack.PopString();
-
-            var result = _freeRouteRuntimeManager.getEntitiy(routeName);
+            var key = routeName + "entity";
+            MainThread.Execute(() =>
+            {
+                return _freeRouteRuntimeManager.getEntitiy(routeName);
+            }, key);
+            var result = (string)MainThread.GetValue(key);
             Stack.Push(result);
         }
 
