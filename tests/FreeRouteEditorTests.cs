@@ -51,6 +51,8 @@ public class FreeRouteEditorTests
     public void D4_ClicksCreateARoute_ClosedWithLineSpritesAndMarkers()
     {
         FreeRouteEditorScene scene = Editor();
+        // Sand is ground too: the markers are lifted along its normal.
+        GameObject.Find("Ground").layer = LayerMask.NameToLayer("P_SandTerrain");
 
         FreeRouteController route = scene.CreateRoute(Clicks);
 
@@ -173,6 +175,18 @@ public class FreeRouteEditorTests
 
         manager.deleteFreeRouteNode(route, copy);
         Assert.Equal(new[] { Clicks[0], Clicks[1], Clicks[3] }, route.routeData.nodes.Select(n => n.nodePos));
+        Assert.Equal(new[] { 0, 1, 2 }, route.routeData.nodes.Select(n => n.id));
+        Assert.Equal("tmFreeRouteNode_2_fromRoute_0", route.routeData.nodes[2].name);
+        Assert.True(copy == null);
+        Assert.DoesNotContain(Clicks[2], Enumerable.Range(0, Line(scene, route).positionCount).Select(Line(scene, route).GetPosition));
+        scene.ClickNode(route.routeData.nodes[2], Vector3.zero);
+        manager.setMaxSpeed(route, 9f);
+        Assert.Equal(9f, route.routeData.nodes[2].maxSpeed);
+
+        string path = FreeRouteEditorScene.SaveExercise(scene.GlobalService.Exercise, ScriptFolder() + ".xml");
+        Engine.Reset();
+        FreeRouteController rebuilt = FreeRouteEditorScene.Build(FreeRouteEditorScene.LoadExercise(path)).Manager._freeRoutes.Single();
+        Assert.Equal(route.routeData.nodes.Select(n => n.name), rebuilt.routeData.nodes.Select(n => n.name));
     }
 
     [Fact]

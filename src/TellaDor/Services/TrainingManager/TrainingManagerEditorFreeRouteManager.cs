@@ -80,12 +80,10 @@ namespace TellaDor.Services.TrainingManager
         {
             // Layer masks are bit flags, 1 << layerIndex. For example, layer 8 gives 256.
             int _ground = 1 << LayerMask.NameToLayer("P_Ground");
-            int _sandTerrain = LayerMask.NameToLayer("P_SandTerrain");
+            int _sandTerrain = 1 << LayerMask.NameToLayer("P_SandTerrain");
             int _groundTerrain = 1 << LayerMask.NameToLayer("P_GroundTerrain");
 
-            // _ground is OR'ed with itself, so the mask holds only ground and ground-terrain.
-            // _sandTerrain is a raw index that is never shifted and is not included.
-            groundLayerMask = _ground | _ground | _groundTerrain;
+            groundLayerMask = _ground | _sandTerrain | _groundTerrain;
             
             for (int i = 0; i < _freeRoutes.Count; i++)
             {
@@ -130,7 +128,9 @@ namespace TellaDor.Services.TrainingManager
         {
             if (fr.routeData.nodes.Contains(node))
             {
-                fr.routeData.nodes.Remove(node);
+                fr.deleteNode(node);
+                Destroy(node.gameObject);
+                fr.OnRouteClosed();
             }
         }
 
