@@ -165,8 +165,9 @@ namespace Example
 
         /// <summary>
         /// The editor session: a route of four nodes created by clicks, a node inserted on its line,
-        /// a node dragged, its settings edited, the route played, its script saved, the exercise saved
-        /// and rebuilt, and the route deleted after confirming.
+        /// a node dragged, its settings edited and the panel closed, a later route with a node deleted,
+        /// the routes played, a script saved, the exercise saved and rebuilt, and a route deleted after
+        /// confirming.
         /// </summary>
         public static int Run(TextWriter output)
         {
@@ -188,6 +189,8 @@ namespace Example
             output.WriteLine($"D6 clicked {node.name}: selected {scene.Manager._selectedNode.name}, edit panel at {panel.position}");
             scene.DragSelectedNode(node.transform.position + new Vector3(0f, 0f, 5f));
             output.WriteLine($"D6 dragged it to {node.nodePos}; the line passes there: {Enumerable.Range(0, line.positionCount).Any(i => line.GetPosition(i) == node.nodePos)}");
+            GUILayout.Press("Close");
+            Engine.RunFrame();
 
             scene.Manager.setInitialSpeed(route, 5f);
             scene.ClickNode(route.routeData.nodes[1], new Vector3(400f, 300f, 0f));
@@ -197,6 +200,14 @@ namespace Example
             scene.Manager.setLoop(route, true);
             Engine.RunFrame();
             output.WriteLine("D7 edit panel: " + string.Join(" | ", GUILayout.Drawn));
+            GUILayout.Press("Close");
+            Engine.RunFrame();
+            output.WriteLine($"D7 panel closed: route in edit mode {route.editionStatus}, add-item panel shown {scene.AddItem.enabled}, edit canvases {UnityEngine.Object.FindObjectsOfType<EditFreeRoutesCanvas>().Length}");
+
+            FreeRouteController later = scene.CreateRoute(new Vector3(0f, 0f, 30f), new Vector3(15f, 0f, 30f), new Vector3(30f, 0f, 35f), new Vector3(45f, 0f, 40f), new Vector3(60f, 0f, 40f));
+            scene.Manager.deleteFreeRouteNode(later, later.routeData.nodes[2]);
+            LineRenderer laterLine = scene.Manager._lineRenderers[later.routeData.id]._unityEngineLineRender;
+            output.WriteLine($"D7 later route {later.routeData.name}, closed {later._isClosed}, its node 2 deleted: {Nodes(later)}; line through them {later.routeData.nodes.All(n => Enumerable.Range(0, laterLine.positionCount).Any(i => laterLine.GetPosition(i) == n.nodePos))}, nodes in the scene {UnityEngine.Object.FindObjectsOfType<FreeRouteNode>().Length}");
 
             scene.Manager.setAllFreeRoutesReady();
             for (int second = 1; second <= 3; second++)
@@ -218,14 +229,14 @@ namespace Example
             Engine.Reset();
             scene = Build(LoadExercise(exercisePath));
             route = scene.Manager._freeRoutes[0];
-            output.WriteLine($"D10 exercise saved to {exercisePath} and rebuilt: {route.routeData.name} ({route.routeData.prefab}): {Nodes(route)}; max speed of node 1 {route.routeData.nodes[1].maxSpeed}");
+            output.WriteLine($"D10 exercise saved to {exercisePath} and rebuilt: {route.routeData.name} ({route.routeData.prefab}): {Nodes(route)}; max speed of node 1 {route.routeData.nodes[1].maxSpeed}; {Nodes(scene.Manager._freeRoutes[1])}");
 
             scene.Manager.deleteFreeRoute(route);
             Engine.RunFrame();
             output.WriteLine("D8 delete asked: " + string.Join(" | ", GUILayout.Drawn));
             scene.Dialog.Confirm();
             Engine.RunFrame();
-            output.WriteLine($"D8 confirmed: routes {scene.Manager._freeRoutes.Count}, line renderers {scene.Manager._lineRenderers.Count}, nodes left {UnityEngine.Object.FindObjectsOfType<FreeRouteNode>().Length}, character left {GameObject.Find("Car") != null}");
+            output.WriteLine($"D8 confirmed: routes {scene.Manager._freeRoutes.Count}, line renderers {scene.Manager._lineRenderers.Count}, nodes left {UnityEngine.Object.FindObjectsOfType<FreeRouteNode>().Length}, its character left {route._character.gameObject != null}");
             return 0;
         }
     }

@@ -147,6 +147,12 @@ public class FreeRouteEditorTests
         Assert.Equal(to, node.nodePos);
         LineRenderer line = Line(scene, route);
         Assert.Contains(to, Enumerable.Range(0, line.positionCount).Select(line.GetPosition));
+
+        GUILayout.Press("Close");
+        Engine.RunFrame();
+        Assert.Equal((false, true), (route.editionStatus, scene.AddItem.enabled));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<PanelController>());
+        Assert.True(scene.CreateRoute(Offset(30f))._isClosed);
     }
 
     [Fact]

@@ -12,6 +12,9 @@ namespace TellaDor.Services.TrainingManager
         [Inject]
         private TrainingManagerEditorFreeRouteManager _frManager;
 
+        [Inject]
+        private TellaDor.Contexts.Controllers.AddItemController _addItemController;
+
         private void OnGUI()
         {
             FreeRouteNode node = _frManager._selectedNode;
@@ -23,6 +26,20 @@ namespace TellaDor.Services.TrainingManager
                 node.maxSpeed, node.accelerationInms2, node.brakeIntensity, node.forcedSpeed, node.forceVehicleSpeed));
             GUILayout.Label(string.Format("lights {0}, backwards {1}, passive {2}, loop {3}, initial speed {4}",
                 node.lights, node.backwards, node.isPasiveNode, frc.routeData.loop, frc.routeData.initialSpeed));
+            if (GUILayout.Button("Close"))
+            {
+                Close();
+            }
+        }
+
+        /// <summary>
+        /// Ends the selected route's edit mode, shows the add-item panel again and destroys the canvas.
+        /// </summary>
+        public void Close()
+        {
+            _frManager.getSelectedRoute().editionStatus = false;
+            _addItemController.EnablePanelRecursively(true);
+            Destroy(gameObject);
         }
 
         public class EditFreeRouteCanvasFactory : Factory<EditFreeRoutesCanvas> { }
