@@ -51,8 +51,6 @@ namespace Example
             container.Bind<ITrainingManagerEditorSceneService>().FromInstance(scene.SceneService);
             container.BindInstance(scene.Dialog = new GameObject("TMRuntimeDialog").AddComponent<TMRuntimeDialog>());
             container.BindInstance(scene.AddItem = new GameObject("AddItemPanel").AddComponent<AddItemController>());
-            container.BindFactory<EditFreeRoutesCanvas, EditFreeRoutesCanvas.EditFreeRouteCanvasFactory>().FromComponentInNewPrefab(CanvasPrefab());
-            container.BindFactory<FreeRouteLineRenderer, FreeRouteLineRenderer.FreeRouteLineRendererFactory>().FromComponentInNewPrefab(LineRendererPrefab());
 
             scene.Manager = new GameObject("FreeRouteManager").AddComponent<TrainingManagerEditorFreeRouteManager>();
             container.BindInterfacesAndSelfTo<TrainingManagerEditorFreeRouteManager>().FromInstance(scene.Manager);

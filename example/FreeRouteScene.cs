@@ -66,6 +66,8 @@ namespace Example
             Inspector.Set(installer, "_freeRouteSettings", settings);
             Inspector.Set(installer, "_nodeSprites", NodeSprites());
             Inspector.Set(installer, "_freeRouteNodePrefab", NodePrefab());
+            Inspector.Set(installer, "_freeRouteLineRendererPrefab", FreeRouteEditorScene.LineRendererPrefab());
+            Inspector.Set(installer, "_editFreeRoutesCanvasPrefab", FreeRouteEditorScene.CanvasPrefab());
 
             container.Bind<ISimulatorModes>().FromInstance(new SimulatorModesService(mode));
             container.Bind<IGameObjectCreationService>().FromInstance(new GameObjectCreationService());

@@ -2,16 +2,21 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
+using TellaDor.Services.TrainingManager;
 
 namespace RouteCreator
 {
     /// <summary>
-    /// Binds the free routes' settings and the factories of routes and nodes.
+    /// Binds the free routes' settings and the factories of routes, nodes, route lines and edit canvases.
     /// </summary>
     public class FreeRoutesInstaller : MonoInstaller
     {
         [SerializeField]
         private GameObject _freeRouteNodePrefab;
+        [SerializeField]
+        private GameObject _freeRouteLineRendererPrefab;
+        [SerializeField]
+        private GameObject _editFreeRoutesCanvasPrefab;
         [SerializeField]
         private FreeRouteSettings _freeRouteSettings = new FreeRouteSettings();
         [SerializeField]
@@ -26,6 +31,8 @@ namespace RouteCreator
             Container.BindInstance(_nodeSprites);
             Container.BindFactory<Vector3, FreeRouteController, FreeRouteController.FreeRouteFactory>();
             Container.BindFactory<Vector3, int, int, FreeRouteNode, FreeRouteNode.FreeRouteNodeFactory>().FromComponentInNewPrefab(_freeRouteNodePrefab);
+            Container.BindFactory<FreeRouteLineRenderer, FreeRouteLineRenderer.FreeRouteLineRendererFactory>().FromComponentInNewPrefab(_freeRouteLineRendererPrefab);
+            Container.BindFactory<EditFreeRoutesCanvas, EditFreeRoutesCanvas.EditFreeRouteCanvasFactory>().FromComponentInNewPrefab(_editFreeRoutesCanvasPrefab);
         }
 
         [Serializable]
