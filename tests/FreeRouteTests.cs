@@ -73,7 +73,11 @@ public class FreeRouteTests
     [Fact]
     public void SampleExercisePlaysItsVehiclePedestrianAndBall()
     {
-        FreeRouteRuntimeManager manager = Exercise(Path.Combine(AppContext.BaseDirectory, FreeRouteScene.SampleExercise));
+        Engine.Reset();
+        FreeRouteRuntimeManager manager = FreeRouteScene.Build(Path.Combine(AppContext.BaseDirectory, FreeRouteScene.SampleExercise));
+        // Sand is ground too: the routes are rebuilt on it.
+        GameObject.Find("Ground").layer = LayerMask.NameToLayer("P_SandTerrain");
+        Engine.RunFrame();
         Assert.Equal(new[] { "CarRoute", "PedestrianRoute", "BallRoute" }, manager._freeRoutes.Keys);
         Transform ball = Character(manager, "BallRoute").transform;
         Quaternion ballRoll = ball.GetChild(0).rotation;

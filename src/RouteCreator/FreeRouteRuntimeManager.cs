@@ -29,13 +29,12 @@ namespace RouteCreator
         {
             _freeRoutes = new Dictionary<string, FreeRouteController>();
 
-            // Each mask is a single bit for one named layer; the sand layer is computed but left
-            // out of the combined mask.
+            // Each mask is a single bit for one named layer.
             int onTrainLayer = 1 << LayerMask.NameToLayer("P_Ground");
             int onTrainInsideLayer = 1 << LayerMask.NameToLayer("P_Ground");
             int onTrainSandInsideLayer = 1 << LayerMask.NameToLayer("P_SandTerrain");
             int onGroundTerrainLayer = 1 << LayerMask.NameToLayer("P_GroundTerrain");
-            groundLayerMask = onTrainLayer | onTrainInsideLayer | onGroundTerrainLayer;
+            groundLayerMask = onTrainLayer | onTrainInsideLayer | onTrainSandInsideLayer | onGroundTerrainLayer;
 
             // The exercise's routes are rebuilt as the editor rebuilds them and registered by name.
             foreach (FreeRouteController route in _freeRoutesList)
