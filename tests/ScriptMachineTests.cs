@@ -107,6 +107,18 @@ namespace Tests
 
             RunToEnd(Call("Operations.Distance", "(1,2,3)", "4,6,3"), Call("Logger.ShowMessage"));
             Assert.Equal("5", Drawn());
+
+            // Points are read alike on a machine whose decimal separator is a comma.
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("es-ES");
+            try
+            {
+                RunToEnd(Call("Operations.Distance", "(0,0,0)", "1.5,2,0"), Call("Logger.ShowMessage"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = null;
+            }
+            Assert.Equal("2.5", Drawn());
         }
 
         [Fact]
@@ -171,10 +183,10 @@ namespace Tests
                 Call("Logger.ShowMessage"));
             Assert.Equal("TrueFalse", Drawn());
 
-            // A bad name is logged and pushes nothing: the show that follows finds the stack empty.
+            // A bad name is logged and reads as not committed.
             RunToEnd(Call("Infractions.StartChecking", "NoSuchInfraction"), Call("Infractions.HasBeenCommitted", "NoSuchInfraction"),
                 Call("Logger.ShowMessage"));
-            Assert.Contains("empty", scene.Machine.Error.Message);
+            Assert.Equal("False", Drawn());
             RunToEnd(Call("Infractions.StopChecking", "Collision"));
         }
 

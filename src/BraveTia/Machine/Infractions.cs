@@ -1,6 +1,6 @@
 using TellaDor.Services.Infraction;
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using UnityEngine;
 using Zenject;
 
@@ -72,7 +72,7 @@ namespace BraveTia.Machine
             if (Enum.TryParse(id, out infractionId))
             {
                 // Removing an id that is not watched does nothing.
-                checkingInfraction.Remove(infractionId);
+                checkingInfraction.TryRemove(infractionId, out _);
             }
             else
             {
@@ -100,14 +100,16 @@ namespace BraveTia.Machine
             }
             else
             {
-                // On a bad id nothing is pushed, so the script receives no return value.
+                // A bad id reads as not committed, so the script still receives its value.
                 Debug.LogError($"Can't convert '{id}' to InfractionNames enum");
+                Stack.Push(false);
             }
         }
 
         /// <summary>
-        /// Static, so every Infractions instance shares the same watched set and results.
+        /// Static, so every Infractions instance shares the same watched set and results; concurrent,
+        /// as infractions arrive on the main thread while the script thread starts and stops watches.
         /// </summary>
-        private static Dictionary<InfractionId, bool> checkingInfraction = new Dictionary<InfractionId, bool>();
+        private static ConcurrentDictionary<InfractionId, bool> checkingInfraction = new ConcurrentDictionary<InfractionId, bool>();
     }
 }

@@ -74,14 +74,13 @@ namespace BraveTia.Machine
 
             // Reset before playing, so a wait only ends on this locution's finish event.
             played = false;
+            // The handler is attached before the play is queued, so its finish is never missed, and
+            // even when not waiting, so the message is still hidden when speech ends.
+            locutionService.OnSpeaked += OnSpeaked;
             MainThread.Execute(() =>
             {
                 PlayAndShowMessage(id);
             });
-
-            // The handler is attached even when not waiting, so the message is still hidden when
-            // speech ends.
-            locutionService.OnSpeaked += OnSpeaked;
 
             if (!wait)
             {

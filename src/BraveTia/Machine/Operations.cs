@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace BraveTia.Machine
@@ -59,9 +60,8 @@ namespace BraveTia.Machine
             }
 
             string[] sArray = sVector.Split(',');
-            // float.Parse uses the current culture, so the decimal separator must match that
-            // culture.
-            Vector3 result = new Vector3(float.Parse(sArray[0]), float.Parse(sArray[1]), float.Parse(sArray[2]));
+            // The parts take a point as the decimal separator, whatever the machine's culture.
+            Vector3 result = new Vector3(float.Parse(sArray[0], CultureInfo.InvariantCulture), float.Parse(sArray[1], CultureInfo.InvariantCulture), float.Parse(sArray[2], CultureInfo.InvariantCulture));
 
             return result;
         }
