@@ -229,9 +229,13 @@ public class FreeRouteEditorTests
         FreeRouteController b = scene.CreateRoute(Offset(30f));
 
         scene.Manager.setRouteEditMode(a, true);
-        Assert.Equal((false, false), (a.editionStatus, b.editionStatus));
+        Assert.Equal((true, false), (a.editionStatus, b.editionStatus));
 
+        a.editionStatus = false;
         b.editionStatus = true;
+        scene.Manager.setRouteEditMode(a, false);
+        Assert.Equal((false, true), (a.editionStatus, b.editionStatus));
+
         scene.Manager.setRouteEditMode(a, true);
         Assert.Equal((true, false), (a.editionStatus, b.editionStatus));
 

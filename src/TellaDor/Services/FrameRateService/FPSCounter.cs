@@ -78,8 +78,12 @@ namespace TellaDor.Services.FrameRateService
                 CurrentFps = (int)(_fpsAccumulator / FpsMeasurePeriod);
                 _fpsAccumulator = 0;
                 // Advances by a fixed step instead of resetting from the current time, so the
-                // windows do not drift.
+                // windows do not drift; after a frame longer than a window they start again from now.
                 _fpsNextPeriod += FpsMeasurePeriod;
+                if (_fpsNextPeriod < Time.realtimeSinceStartup)
+                {
+                    _fpsNextPeriod = Time.realtimeSinceStartup + FpsMeasurePeriod;
+                }
                 // One reading may be both a new minimum and a new maximum, as the first one is.
                 if (CurrentFps < _minFps)
                 {

@@ -188,22 +188,22 @@ namespace TellaDor.Services.TrainingManager
         public void setRouteEditMode(FreeRouteController freeRoute, bool status)
         {
             // Counts the routes in edit mode. With more than one the call aborts. With exactly
-            // one, that route is switched off and the given route takes edit mode. With none,
-            // nothing changes, whatever the status argument is.
+            // one, a route taking edit mode switches that route off. The given route then takes
+            // the status.
             int count = _freeRoutes.Count(route => route.editionStatus == true);
             if (count > 1)
             {
                 Debug.LogError("Only one route can be edited at a time");
                 return;
             }
-            else if(count == 1)
+            else if(count == 1 && status)
             {
                 if (_freeRoutes.Find(route => route.editionStatus == true) != freeRoute)
                 {
                     _freeRoutes.Find(route => route.editionStatus == true).editionStatus = false;
                 }
-                freeRoute.editionStatus = true;
             }
+            freeRoute.editionStatus = status;
         }
 
         public void createFreeRouteNode(FreeRouteController freeRoute, Vector3 pos)
@@ -288,7 +288,7 @@ namespace TellaDor.Services.TrainingManager
 
         public void setAllFreeRoutesReady()
         {
-            _freeRoutes.ForEach(fr => {if(!fr.editionStatus) fr.editionStatus = false;});
+            _freeRoutes.ForEach(fr => {if(fr.editionStatus) fr.editionStatus = false;});
             _freeRoutes.ForEach( fr => 
             {
                 fr.play();
