@@ -118,6 +118,12 @@ public class FreeRouteEditorTests
         Assert.Equal(Clicks[2], nodes[3].nodePos);
         Assert.True(route._isClosed);
         Assert.False(route.editionStatus);
+
+        // A click right on a node's point of the line, as at either end, lies between no two nodes.
+        scene.ClickLine(route, Clicks[1]);
+        scene.ClickLine(route, Clicks[3]);
+        Assert.Equal(5, nodes.Count());
+        Assert.Equal("Error: Neighbor index find in path error", Debug.Messages.Last());
     }
 
     [Fact]
@@ -145,6 +151,7 @@ public class FreeRouteEditorTests
         Engine.RunFrame();
 
         Assert.Equal(to, node.nodePos);
+        Assert.Same(route.routeData.nodes[0], route.routeData.nodes[1].previousNode());
         LineRenderer line = Line(scene, route);
         Assert.Contains(to, Enumerable.Range(0, line.positionCount).Select(line.GetPosition));
 
@@ -193,6 +200,8 @@ public class FreeRouteEditorTests
         Engine.Reset();
         FreeRouteController rebuilt = FreeRouteEditorScene.Build(FreeRouteEditorScene.LoadExercise(path)).Manager._freeRoutes.Single();
         Assert.Equal(route.routeData.nodes.Select(n => n.name), rebuilt.routeData.nodes.Select(n => n.name));
+        rebuilt.deleteNode(0);
+        Assert.Equal(new[] { 0, 1 }, rebuilt.routeData.nodes.Select(n => n.id));
     }
 
     [Fact]

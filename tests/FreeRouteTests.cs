@@ -81,7 +81,9 @@ public class FreeRouteTests
         Assert.Equal(new[] { "CarRoute", "PedestrianRoute", "BallRoute" }, manager._freeRoutes.Keys);
         Transform ball = Character(manager, "BallRoute").transform;
         Quaternion ballRoll = ball.GetChild(0).rotation;
+        manager._freeRoutes["BallRoute"].editionStatus = true;
         manager.setAllFreeRoutesReady();
+        Assert.False(manager._freeRoutes["BallRoute"].editionStatus);
         Engine.RunSeconds(3f);
 
         Assert.Empty(Debug.Messages);
@@ -210,6 +212,9 @@ public class FreeRouteTests
         Assert.True(manager.getEnabled("Roll"));
         // Lights are the entity's own: a car has them with no car in the scene, an unknown entity has none.
         Assert.True(manager.entityHasLights("Car") && !manager.entityHasLights("Truck"));
+        // A character whose object matches no entity is reported, not a crash.
+        new FreeRouteCharacter(new GameObject("Car(Clone)").transform, Inspector.Get<FreeRoutesInstaller.FreeRouteSettings>(manager, "_settings"));
+        Assert.Equal("Error: character type not found", Debug.Messages.Last());
     }
 
     [Fact]

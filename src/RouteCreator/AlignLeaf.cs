@@ -20,8 +20,8 @@ namespace RouteCreator
         {
             var points = lanes[LaneId].points;
             int nextPoint = PointId + 1;
-            // On the lane's last point there is no next point and the origin is used instead.
-            return nextPoint >= points.Length ? Vector3.zero : points[nextPoint].point;
+            // On the lane's last point there is no next point, so the lane's last step is carried on.
+            return nextPoint >= points.Length ? points[PointId].point * 2f - points[PointId - 1].point : points[nextPoint].point;
         }
     }
 }

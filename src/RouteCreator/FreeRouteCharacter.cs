@@ -75,15 +75,15 @@ namespace RouteCreator {
         public FreeRouteCharacter(Transform characterTransform, FreeRoutesInstaller.FreeRouteSettings settings) {
             _characterTransf = characterTransform;
             _charOptions = settings.characterOptions;
-            // This check runs before type is assigned, so it only ever sees the property's default
-            // value.
-            if (ObjectUtil.IsNull(type)) {
-                Debug.LogError("character type not found");
-            }
             // The character's type is the AssetType of the first characterOptions entry whose name
             // matches this GameObject's name. With no match, FirstOrDefault yields a default pair
-            // and its null Value makes this line throw.
-            type = _charOptions.FirstOrDefault(character => character.Value.Item1 == transform.gameObject.name).Value.Item2;
+            // whose Value is null: the type is reported missing and the character is left unset.
+            var option = _charOptions.FirstOrDefault(character => character.Value.Item1 == transform.gameObject.name).Value;
+            if (ObjectUtil.IsNull(option)) {
+                Debug.LogError("character type not found");
+                return;
+            }
+            type = option.Item2;
             _settings = settings;
             // Bicycles are stored as vehicles, so the Id parsed from the option key splits them
             // off. A key that is not an Id name makes Enum.Parse throw.

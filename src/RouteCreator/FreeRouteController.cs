@@ -209,7 +209,7 @@ namespace RouteCreator
             }
 
             //sum all partial percentages and compares with 1f, with tolerance of 0.001
-            bool tweenedPercentageOk = _routePartialPercents.ToList().Sum() - 1f < 0.001f;
+            bool tweenedPercentageOk = Mathf.Abs(_routePartialPercents.ToList().Sum() - 1f) < 0.001f;
             //sum of all partial paths should be equal to total path lenght
             bool tweenedPathsOk = _nodesInserted || iTween.PathLength(routeData.controlPath) == iTween.PathLength(routeData.lineRendererPath);
             //check if sum of partial paths equal to path lenght
@@ -302,7 +302,8 @@ namespace RouteCreator
         /// GetEntity queries the Prefab database with the hash and if it exists, loads it
         /// </summary>
         /// <param name="name">The hash name of the Prefab (character)</param>
-        public void instantiateByName(string name)
+        /// <param name="onCreated">Runs once the new character is set</param>
+        public void instantiateByName(string name, Action onCreated = null)
         {
             try
             {
@@ -321,7 +322,7 @@ namespace RouteCreator
                                 _character = new FreeRouteCharacter(
                                         characterTransform: spawned.transform,
                                         settings: _settings);
-
+                                onCreated?.Invoke();
                             });
                     });
             }
@@ -386,8 +387,8 @@ namespace RouteCreator
         private int getCurrentNode(float pathPos)
         {
             int node = 0;
-            //sums each path while ( Xn > x )
-            while (pathPos > sumOfElementsUntilSelfNodeIncluded(_routePartialPercents, node))
+            //sums each path while ( Xn > x ), up to the last segment whatever the sum's rounding
+            while (node < _routePartialPercents.Length - 1 && pathPos > sumOfElementsUntilSelfNodeIncluded(_routePartialPercents, node))
             {
                 node++;
             }
@@ -758,9 +759,9 @@ namespace RouteCreator
 
         public void deleteNode(int nodeId)
         {
-            // Unlike the other overload, ids are not renumbered afterwards.
             FreeRouteNode nodeToBeDeleted = routeData.nodes.Find(node => node.id == nodeId);
             routeData.nodes.Remove(nodeToBeDeleted);
+            nodeIdsReset();
         }
         public void setRouteName(string name)
         {
@@ -769,16 +770,18 @@ namespace RouteCreator
         }
         public void setEntity(string entity)
         {
-            // The old character is destroyed before the new one exists, and _character is replaced
-            // only in the async callback, so the lines below may act on the destroyed object.
+            // _character is replaced only in the async callback, so the new character is placed
+            // and tagged once it exists.
             UnityEngine.Object.Destroy(_character.gameObject);
             routeData.prefab = entity;
-            instantiateByName(entity);
-            if (routeData.nodes.Count() >= 2)
+            instantiateByName(entity, () =>
             {
-                setCharacterInitRotation();
-            }
-            _character.gameObject.AddComponent<SmartFreeRoute>();
+                if (routeData.nodes.Count() >= 2)
+                {
+                    setCharacterInitRotation();
+                }
+                _character.gameObject.AddComponent<SmartFreeRoute>();
+            });
             routeData.nodes.setDirty();
         }
         public void setLights(int node, bool value)
@@ -850,6 +853,11 @@ namespace RouteCreator
             lineRenderer.positionCount = points.Length;
             lineRenderer.SetPositions(points);
 
+            // The mesh baked at the last close is released before a new one replaces it.
+            if (meshCollider.sharedMesh != null)
+            {
+                UnityEngine.Object.Destroy(meshCollider.sharedMesh);
+            }
             Mesh meshLineRendererBaked = new Mesh();
             var camera = _logicCamera.MainCamera.GetComponentInChildren<Camera>();
             // Baking the line into a mesh lets the collider receive clicks on the route line.
@@ -955,6 +963,11 @@ namespace RouteCreator
 
             // as we can see we are only accessing the next node
             var nextNode = getNeighborNodeIndexes(clickedPoint);
+            // A point on a node's own spot lies between no two nodes, so nothing is inserted.
+            if (nextNode.Item2 < 0)
+            {
+                return;
+            }
             // The new node takes the second neighbour's index so it sits between the two.
             int nodeId = nextNode.Item2;
             int routeId = routeData.id;

@@ -289,9 +289,8 @@ namespace RouteCreator
         public FreeRouteNode previousNode(int previousOrdinal = 1)
         {
             FreeRouteNode previousNode = null;
-            // The check is strictly greater than 0, so node 0 is never returned as a previous
-            // node. Example: previousNode() on id 1 logs and returns null.
-            if (id - previousOrdinal > 0)
+            // Node 0 is the previous node of node 1; before it there is none.
+            if (id - previousOrdinal >= 0)
                 previousNode = belongingRoute().routeData.nodes[id - previousOrdinal];
             else
                 UnityEngine.Debug.LogError("Previous node to node " + string.Format("{0}", _frManager._selectedNode.id) + " does not exist");

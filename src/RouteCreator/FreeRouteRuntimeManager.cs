@@ -66,7 +66,7 @@ namespace RouteCreator
             
             foreach (var route in _freeRoutes)
             {
-                if (route.Value.editionStatus == false)
+                if (route.Value.editionStatus == true)
                 {
                     route.Value.editionStatus = false;
                 }

@@ -18,7 +18,7 @@ namespace RouteCreator
             int totalPoints = MyLane.points.Length;
             Create<Leaf>().Expand(new ExpandStream(LaneId, totalPoints - 1));
             // For example, 10 points at 0.3 give 3 markers to draw and a spacing of 3, so markers
-            // go on points 3, 6 and 9.
+            // go on points 3 and 6, and the last point keeps its own.
             int pointsToToDraw = (int) (totalPoints * pointPercentage);
             if (pointsToToDraw == 0)
             {
@@ -29,7 +29,7 @@ namespace RouteCreator
             // spacing 1 and marks every point.
             int distanceBetweenPoints = totalPoints / pointsToToDraw;
             int nextPoint = distanceBetweenPoints;
-            while (nextPoint < MyLane.points.Length)
+            while (nextPoint < MyLane.points.Length - 1)
             {
                 Create<Leaf>().Expand(new ExpandStream(LaneId, nextPoint));
                 nextPoint += distanceBetweenPoints;
