@@ -10,7 +10,7 @@ namespace RouteCreator
             // One Lane child is made per lane; the point id -1 means no single point is chosen.
             for (int i = 0; i < lanes.Length; i++)
             {
-                Create<Lane>().Expand(new ExpandStream(i, -1));
+                Create<Lane>().Expand(new ExpandStream(i, MEANINGLESS_ID));
             }
         }
 

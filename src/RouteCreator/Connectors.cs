@@ -23,7 +23,7 @@ namespace RouteCreator
                 if (CheckLoopSafety(c.nextLane))
                 {
                     var node = Create<LaneWithOnlyStartNode>();
-                    node.Expand(new ExpandStream(c.nextLane, -1));
+                    node.Expand(new ExpandStream(c.nextLane, MEANINGLESS_ID));
 
                     connectors.Add(node);
                 }

@@ -19,15 +19,15 @@ namespace RouteCreator
             Create<Leaf>().Expand(new ExpandStream(LaneId, totalPoints - 1));
             // For example, 10 points at 0.3 give 3 markers to draw and a spacing of 3, so markers
             // go on points 3 and 6, and the last point keeps its own.
-            int pointsToToDraw = (int) (totalPoints * pointPercentage);
-            if (pointsToToDraw == 0)
+            int pointsToDraw = (int) (totalPoints * pointPercentage);
+            if (pointsToDraw == 0)
             {
                 return;
             }
 
-            // pointsToToDraw is at least 1 here, so the division is safe; a percentage of 1 gives
+            // pointsToDraw is at least 1 here, so the division is safe; a percentage of 1 gives
             // spacing 1 and marks every point.
-            int distanceBetweenPoints = totalPoints / pointsToToDraw;
+            int distanceBetweenPoints = totalPoints / pointsToDraw;
             int nextPoint = distanceBetweenPoints;
             while (nextPoint < MyLane.points.Length - 1)
             {

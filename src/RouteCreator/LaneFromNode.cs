@@ -53,16 +53,15 @@ namespace RouteCreator
         private void DrawLastNode()
         {
             var node = Create<LastPoint>();
-            node.Expand(new ExpandStream(LaneId, -1));
+            node.Expand(new ExpandStream(LaneId, MEANINGLESS_ID));
             RegisterUpstreamHandler(node, ReturnAllPoints);
         }
 
         private void DrawLine(int fromPointId)
         {
-            var start = fromPointId;
             // The line starts at the entry point so that only the usable part of the lane is
             // drawn.
-            Vector3[] points = MyLane.points.Skip(start).Select(p => p.point).ToArray();
+            Vector3[] points = MyLane.points.Skip(fromPointId).Select(p => p.point).ToArray();
             lineRenderer.positionCount = points.Length;
             lineRenderer.SetPositions(points);
         }
@@ -124,7 +123,7 @@ namespace RouteCreator
             // Ids are written into the shared rebuild stream so the last point is built for this
             // lane with no specific point.
             rebuildStream.LaneId = LaneId;
-            rebuildStream.PointId = -1;
+            rebuildStream.PointId = MEANINGLESS_ID;
             lastNode.Rebuild(rebuildStream);
             RegisterUpstreamHandler(lastNode, ReturnAllPoints);
             DrawLine(PointId);

@@ -22,17 +22,17 @@ namespace RouteCreator
         private void DrawLastNode(Sprite sprite)
         {
             // The last marker always sits on the lane's final point.
-            int nodeId = MyLane.points.Length - 1;
+            int lastPointId = MyLane.points.Length - 1;
             var node = Create<Leaf>();
             node.SetSprite(sprite);
-            node.Expand(new ExpandStream(LaneId, nodeId));
+            node.Expand(new ExpandStream(LaneId, lastPointId));
             lastNode = node;
         }
 
         private void DrawConnectors()
         {
             var connector = Create<Connectors>();
-            connector.Expand(new ExpandStream(LaneId, -1));
+            connector.Expand(new ExpandStream(LaneId, MEANINGLESS_ID));
             RegisterUpstreamHandler(connector, CreateSelectedLane);
         }
 
@@ -79,7 +79,7 @@ namespace RouteCreator
             var node = Create<ConfirmPopup>();
             RegisterUpstreamHandler(node, DestroyExpandedLaneAndReset);
             // Set invalid IDs to confirm the removal of all Points directly
-            node.Expand(new ExpandStream(-1, -1));
+            node.Expand(new ExpandStream(MEANINGLESS_ID, MEANINGLESS_ID));
             SetConfirmPopup(node);
         }
 
@@ -108,8 +108,7 @@ namespace RouteCreator
         protected internal override void Rebuild(RebuildStream rebuildStream)
         {
             base.Rebuild(rebuildStream);
-            int rebuildIndex = rebuildStream.RebuildIndex;
-            rebuildIndex = SearchRebuildIndexOfNextLane(rebuildIndex);
+            int rebuildIndex = SearchRebuildIndexOfNextLane(rebuildStream.RebuildIndex);
             // When no later route point lies on another lane, this is the route's end and the
             // connectors are offered.
             if (rebuildIndex == -1)
@@ -127,12 +126,12 @@ namespace RouteCreator
             RoutePoint routePoint = route[rebuildIndex];
             int laneId = routePoint.laneId;
             int pointId = routePoint.pointId;
-            var laneWithStartNode = Create<LaneFromNode>();
-            RegisterUpstreamHandler(laneWithStartNode, UpwardEvaluation);
+            var laneFromNode = Create<LaneFromNode>();
+            RegisterUpstreamHandler(laneFromNode, UpwardEvaluation);
             rebuildStream.RebuildIndex = rebuildIndex;
             rebuildStream.LaneId = laneId;
             rebuildStream.PointId = pointId;
-            laneWithStartNode.Rebuild(rebuildStream);
+            laneFromNode.Rebuild(rebuildStream);
         }
 
         private int SearchRebuildIndexOfNextLane(int currentRebuildIndex)
@@ -142,7 +141,7 @@ namespace RouteCreator
                 RoutePoint routePoint = route[currentRebuildIndex];
                 // Entries with lane id -1 and further points of this lane are skipped; the first
                 // other lane marks the next section.
-                if (routePoint.laneId == -1)
+                if (routePoint.laneId == MEANINGLESS_ID)
                 {
                     continue;
                 }
