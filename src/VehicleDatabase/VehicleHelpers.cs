@@ -155,7 +155,7 @@ namespace VehicleDatabase
         {
             return (item.values.ReadObject(13) as HUDConfigurationParametersData).CruiseSpeedOnBoard;
         }
-        public bool BlindSpotOnBoardOnBoard()
+        public bool BlindSpotOnBoard()
         {
             return (item.values.ReadObject(13) as HUDConfigurationParametersData).BlindSpotOnBoard;
         }

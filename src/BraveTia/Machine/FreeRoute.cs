@@ -126,8 +126,8 @@ namespace BraveTia.Machine
             {
                 return _freeRouteRuntimeManager.getBackwards(routeName);
             }, routeName);
-            var lights = (bool)MainThread.GetValue(routeName);
-            Stack.Push(lights);
+            var backwards = (bool)MainThread.GetValue(routeName);
+            Stack.Push(backwards);
         }
 
         [ClassMethod("void", "string routeName", "Set free route entity to go backwards")]
@@ -159,8 +159,6 @@ namespace BraveTia.Machine
         [ClassMethod("void", "string routeName, float initialSpeed", "Set entity's initial speed")]
         private void SetInitialSpeed()
         {
-            // The popped number is passed on as it is, without the float cast the other setters
-            // use.
             var initialSpeed = Stack.PopNumber();
             var routeName = Stack.PopString();
 
@@ -187,7 +185,7 @@ namespace BraveTia.Machine
         private void SetMaxSpeed()
         {
             // Popped first because the speed is the second script argument.
-            var speed = (float)Stack.PopNumber();
+            var speed = Stack.PopNumber();
             var routeName = Stack.PopString();
 
             MainThread.Execute(() =>
@@ -213,7 +211,7 @@ namespace BraveTia.Machine
         [ClassMethod("void", "string routeName, float acceleration", "Set entity's current acceleration")]
         private void SetAcceleration()
         {
-            var accel = (float)Stack.PopNumber();
+            var accel = Stack.PopNumber();
             var routeName = Stack.PopString();
 
             MainThread.Execute(() =>
@@ -240,7 +238,7 @@ namespace BraveTia.Machine
         [ClassMethod("void", "string routeName, float forcedSpeed", "Set entity's current forced speed")]
         private void SetForcedSpeed()
         {
-            var forcedSpeed = (float)Stack.PopNumber();
+            var forcedSpeed = Stack.PopNumber();
             var routeName = Stack.PopString();
 
             MainThread.Execute(() =>
@@ -259,14 +257,14 @@ namespace BraveTia.Machine
             {
                 return _freeRouteRuntimeManager.getBrakeIntensity(routeName);
             }, key);
-            var forcedSpeed = (float)MainThread.GetValue(key);
-            Stack.Push(forcedSpeed);
+            var brakeIntensity = (float)MainThread.GetValue(key);
+            Stack.Push(brakeIntensity);
         }
 
         [ClassMethod("void", "string routeName, float brakeIntensity", "Set entity's current brake intensity")]
         private void SetBrakeIntensity()
         {
-            var brakeIntensity = (float)Stack.PopNumber();
+            var brakeIntensity = Stack.PopNumber();
             var routeName = Stack.PopString();
 
             MainThread.Execute(() =>

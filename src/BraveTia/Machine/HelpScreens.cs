@@ -26,7 +26,7 @@ namespace BraveTia.Machine
         {
             // Pops in reverse order: height, width, y, x, then the name.
             var height = Stack.PopNumber();
-            var witdh = Stack.PopNumber();
+            var width = Stack.PopNumber();
             var yPos = Stack.PopNumber();
             var xPos = Stack.PopNumber();
             var name = Stack.PopString();
@@ -34,7 +34,7 @@ namespace BraveTia.Machine
             MainThread.Execute(() =>
             {
                 // Extra screen data goes in an object array; the video screen gets only the name.
-                specialScreen.ShowScreen(SpecialScreenID.Video, xPos, yPos, witdh, height, new object[] { name });
+                specialScreen.ShowScreen(SpecialScreenID.Video, xPos, yPos, width, height, new object[] { name });
             });
         }
 
@@ -54,14 +54,14 @@ namespace BraveTia.Machine
             var seconds = Stack.PopNumber();
             var framesPerSecond = Stack.PopNumber();
             var height = Stack.PopNumber();
-            var witdh = Stack.PopNumber();
+            var width = Stack.PopNumber();
             var yPos = Stack.PopNumber();
             var xPos = Stack.PopNumber();
             var name = Stack.PopString();
 
             MainThread.Execute(() =>
             {
-                specialScreen.ShowScreen(SpecialScreenID.Gif, xPos, yPos, witdh, height, new object[] { name, framesPerSecond, seconds });
+                specialScreen.ShowScreen(SpecialScreenID.Gif, xPos, yPos, width, height, new object[] { name, framesPerSecond, seconds });
             });
         }
 
@@ -78,7 +78,7 @@ namespace BraveTia.Machine
         public void Show()
         {
             var height = Stack.PopNumber();
-            var witdh = Stack.PopNumber();
+            var width = Stack.PopNumber();
             var yPos = Stack.PopNumber();
             var xPos = Stack.PopNumber();
             // The screen name must match a SpecialScreenID member; the parse runs on the script
@@ -87,7 +87,7 @@ namespace BraveTia.Machine
 
             MainThread.Execute(() =>
             {
-                specialScreen.ShowScreen(screen, xPos, yPos, witdh, height);
+                specialScreen.ShowScreen(screen, xPos, yPos, width, height);
             });
         }
 

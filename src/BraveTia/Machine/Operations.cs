@@ -22,9 +22,7 @@ namespace BraveTia.Machine
 
             // Mathf.Clamp returns the value limited to [min, max], for example 12 with 0 and 10
             // gives 10.
-            float result = Mathf.Clamp(number, min, max);
-
-            Stack.Push(result);
+            Stack.Push(Mathf.Clamp(number, min, max));
         }
 
         [ClassMethod("string", "string string1, string string2", "Adds two strings")]
@@ -61,9 +59,7 @@ namespace BraveTia.Machine
 
             string[] sArray = sVector.Split(',');
             // The parts take a point as the decimal separator, whatever the machine's culture.
-            Vector3 result = new Vector3(float.Parse(sArray[0], CultureInfo.InvariantCulture), float.Parse(sArray[1], CultureInfo.InvariantCulture), float.Parse(sArray[2], CultureInfo.InvariantCulture));
-
-            return result;
+            return new Vector3(float.Parse(sArray[0], CultureInfo.InvariantCulture), float.Parse(sArray[1], CultureInfo.InvariantCulture), float.Parse(sArray[2], CultureInfo.InvariantCulture));
         }
     }
 }

@@ -48,7 +48,7 @@ namespace BraveTia.Machine
         [ClassMethod("float", "", "Returns float timestamp in milliseconds")]
         public void Timestamp()
         {
-            TimeSpan elapsedTime = new TimeSpan(DateTime.Now.Subtract(startTime).Ticks);
+            TimeSpan elapsedTime = DateTime.Now.Subtract(startTime);
             // The value pushed is in seconds, for example 1.5 after 1500 ms.
             Stack.Push(elapsedTime.TotalSeconds);
         }

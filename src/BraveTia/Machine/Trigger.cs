@@ -26,12 +26,12 @@ namespace BraveTia.Machine
 
         private void SetEnabled(string triggerName, bool status)
         {
-            var fixedOb = this.Context.GetSmartObject(triggerName);
-            var tr = fixedOb.ParentObject;
+            var smartObject = this.Context.GetSmartObject(triggerName);
+            var parent = smartObject.ParentObject;
             // A smart object without a parent object is left as it is.
-            if (tr != null)
+            if (parent != null)
             {
-                tr.SetActive(status);
+                parent.SetActive(status);
             }
         }
     }

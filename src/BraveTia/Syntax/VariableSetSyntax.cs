@@ -2,20 +2,20 @@ namespace BraveTia.Syntax
 {
     public class VariableSetSyntax : VariableSyntax
     {
-        public ExpressionSyntax RightOperator { get; }
+        public ExpressionSyntax RightOperand { get; }
 
         /// <summary>
         /// Set is not a declaration, so the name is never registered here.
         /// </summary>
-        public VariableSetSyntax(string variableName, ExpressionSyntax rightOperator, Parseator.Parser parser) : base(variableName, Common.VariableOperationId.Set, parser)
+        public VariableSetSyntax(string variableName, ExpressionSyntax rightOperand, Parseator.Parser parser) : base(variableName, Common.VariableOperationId.Set, parser)
         {
-            RightOperator = rightOperator;
+            RightOperand = rightOperand;
         }
         public override System.Collections.Generic.List<object> Compile()
         {
             // The right-hand expression compiles first, so its value exists before the variable's
             // Set instruction runs.
-            return GenerateCompilation(new object[] { RightOperator.Compile(), base.Compile() });
+            return GenerateCompilation(new object[] { RightOperand.Compile(), base.Compile() });
         }
     }
 }

@@ -70,11 +70,9 @@ namespace VehicleDatabase.DataModel
 
             item.name = GetUniqueName();
 
-            T t = item;
+            Add(item);
 
-            Add(t);
-
-            return t;
+            return item;
         }
 
         public bool Duplicate(int index)
