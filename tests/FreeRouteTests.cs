@@ -174,7 +174,7 @@ public class FreeRouteTests
         manager.setAcceleration("Drive", 3f);
         manager.setForcedSpeed("Drive", 6f);
         manager.setBrakeIntensity("Drive", 0.5f);
-        manager.setInititalSpeed("Drive", 1f);
+        manager.setInitialSpeed("Drive", 1f);
         manager.setLoop("Drive", true);
         Assert.Equal((8f, 3f, 6f, 0.5f, 1f, true), (manager.getMaxSpeed("Drive"), manager.getAcceleration("Drive"),
             manager.getForcedSpeed("Drive"), manager.getBrakeIntensity("Drive"), manager.getInitialSpeed("Drive"), manager.getLoop("Drive")));
@@ -183,7 +183,7 @@ public class FreeRouteTests
         manager.setBackwards("Drive");
         Engine.RunFrame();
         Assert.True(manager.getBackwards("Drive") && car.transform.forward.x < -0.9f);
-        Assert.Equal("Car", manager.getEntitiy("Drive"));
+        Assert.Equal("Car", manager.getEntity("Drive"));
 
         // Lights: a car has them, a bicycle or a pedestrian has none.
         Assert.True(manager.entityHasLights("Car"));

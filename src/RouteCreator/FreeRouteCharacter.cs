@@ -160,8 +160,8 @@ namespace RouteCreator {
         public void move(Vector3 floorPosition, bool isBackwards) {
             // The old position is kept so the distance added below is the straight line from the
             // old point to the new one.
-            var meanPost = transform.position;
-            transform.position = new Vector3(floorPosition.x, floorPosition.y, floorPosition.z);
+            var previousPosition = transform.position;
+            transform.position = floorPosition;
             switch (type) {
                 case AssetType.vehicle:
                     if (!isBicycle) {
@@ -181,7 +181,7 @@ namespace RouteCreator {
                     updateBallRot();
                     break;
             }
-            _distanceTraveled += Vector3.Distance(meanPost, transform.position);
+            _distanceTraveled += Vector3.Distance(previousPosition, transform.position);
         }
 
         Id vehicleCharacterId() {

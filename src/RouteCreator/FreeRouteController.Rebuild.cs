@@ -32,8 +32,7 @@ namespace RouteCreator
             {
                 initializeFreeRouteNode(serializedNode.nodePos, serializedNode.id, serializedNode.belongingRouteId, serializedNode);
             }
-            string entity = routeData.prefab;
-            instantiateByName(entity);
+            instantiateByName(routeData.prefab);
             // Each rebuilt route's character gets a SmartFreeRoute component, after the
             // character has been instantiated from routeData.prefab.
             _character.gameObject.AddComponent<BraveTia.SmartObjects.SmartFreeRoute>();

@@ -56,7 +56,7 @@ namespace RouteCreator
         private RaycastHit hit;
         private RaycastHit hit2;
         private float pathLength;
-        private float pathStraightRouteLenght;
+        private float pathStraightRouteLength;
         private bool _nodesInserted;
         private float _deltaPath;
         private bool _editionStatus;
@@ -67,7 +67,7 @@ namespace RouteCreator
         private bool _initialSpeedSet;
         private int _groundLayerMask;
         public bool _isClosed;
-        public float _rayCastMaxLenght;
+        public float _rayCastStartHeight;
         
         #endregion
         #region PROPERTIES
@@ -109,7 +109,7 @@ namespace RouteCreator
         /// Calculates maximum raycast start height for each floor calculation, needed when dealing with paths with
         /// different Y values
         /// </summary>
-        private void setRayCastLenght()
+        private void setRayCastStartHeight()
         {
             Vector3[] nodePath = iTween.getPathPoints(routeData.lineRendererPath);
 
@@ -147,7 +147,7 @@ namespace RouteCreator
             }
             // The extra i ensures the per-frame floor ray starts above the highest node's distance
             // from the floor.
-            _rayCastMaxLenght = floorDistances.Max() + i;
+            _rayCastStartHeight = floorDistances.Max() + i;
         }
 
         public void setCharacterInitRotation()
@@ -160,17 +160,17 @@ namespace RouteCreator
             switch (_character.type)
             {
                 case AssetType.vehicle:
-                    MeshRenderer mr = _character.gameObject.transform.GetComponentInChildren<MeshRenderer>();
+                    MeshRenderer vehicleMesh = _character.gameObject.transform.GetComponentInChildren<MeshRenderer>();
                     // Places the vehicle half its length plus 1 m behind the first node so its
                     // front starts at the node.
-                    _character.transform.position = routeData.nodes.controlPath[0].position - lookTarget * (mr.bounds.size.z / 2f + 1f);
+                    _character.transform.position = routeData.nodes.controlPath[0].position - lookTarget * (vehicleMesh.bounds.size.z / 2f + 1f);
                     break;
                 case AssetType.pedrestrian:
-                    SkinnedMeshRenderer[] ar = _character.gameObject.transform.GetComponentsInChildren<SkinnedMeshRenderer>();
-                    // Uses the child mesh named "Body"; if no mesh has that name mrp is null and
+                    SkinnedMeshRenderer[] skinnedMeshes = _character.gameObject.transform.GetComponentsInChildren<SkinnedMeshRenderer>();
+                    // Uses the child mesh named "Body"; if no mesh has that name bodyMesh is null and
                     // this throws.
-                    SkinnedMeshRenderer mrp = ar.ToList().Find(foundMesh => foundMesh.gameObject.name == "Body");
-                    _character.transform.position = routeData.nodes.controlPath[0].position - lookTarget * (mrp.bounds.size.z / 2f + 1f);
+                    SkinnedMeshRenderer bodyMesh = skinnedMeshes.ToList().Find(foundMesh => foundMesh.gameObject.name == "Body");
+                    _character.transform.position = routeData.nodes.controlPath[0].position - lookTarget * (bodyMesh.bounds.size.z / 2f + 1f);
                     break;
                 case AssetType.ball:
                     _character.transform.position = routeData.nodes.controlPath[0].position - lookTarget * 3f;
@@ -215,23 +215,23 @@ namespace RouteCreator
             //check if sum of partial paths equal to path lenght
             bool partialTotalOk = _routePartialPaths.ToList().Sum() == pathLength;
 
-            bool equallPartialsCheck = false;
+            bool equalPartialsCheck = false;
             int ii = 0;
             foreach (float currDist in distBetweenNodes)
             {
                 if (currDist != _routePartialPaths[ii])
                 {
-                    equallPartialsCheck = false;
+                    equalPartialsCheck = false;
                     break;
                 }
                 else
                 {
-                    equallPartialsCheck = true;
+                    equalPartialsCheck = true;
                 }
                 ii++;
             }
 
-            List<bool> debugTests = new List<bool> { tweenedPercentageOk, equallPartialsCheck, partialTotalOk, tweenedPathsOk, monotonicalIncreasing };
+            List<bool> debugTests = new List<bool> { tweenedPercentageOk, equalPartialsCheck, partialTotalOk, tweenedPathsOk, monotonicalIncreasing };
 
             return !debugTests.Contains(false);
         }
@@ -252,7 +252,7 @@ namespace RouteCreator
             }
             ///updates copy fields of routeData
             pathLength = iTween.PathLength(routeData.lineRendererPath);
-            pathStraightRouteLenght = iTween.PathStraightRouteLength(routeData.controlPath);
+            pathStraightRouteLength = iTween.PathStraightRouteLength(routeData.controlPath);
             _nodesInserted = routeData.nodes.nodesInserted();
             // Inserted nodes lie on the rendered curve, so partial lengths are measured against
             // lineRendererPath rather than the control path alone.
@@ -265,7 +265,7 @@ namespace RouteCreator
             routeData.characterPosition = _character.transform.position;
             // Must follow the path-length updates because the per-frame floor raycast relies on
             // this height.
-            setRayCastLenght();//all rendered nodes need reset (in case of new node insertion)
+            setRayCastStartHeight();//all rendered nodes need reset (in case of new node insertion)
             if (simMode.IsTrainingManagerMode())
             {             
                 routeData.nodes.ForEach(node => node.setNodeUITransform());
@@ -294,7 +294,7 @@ namespace RouteCreator
             _turnHoldingPoint = Vector3.zero;
             _isHoldingToTurn = false;
             _lastBackwards = false;
-            _backwwardsToggle = 1;
+            _backwardsToggle = 1;
         }
         
         /// <summary>
@@ -508,7 +508,7 @@ namespace RouteCreator
         }
         #endregion
         #region FLOOR_METHODS
-        private int _backwwardsToggle = 1;
+        private int _backwardsToggle = 1;
         /// <summary>
         /// Uses Raycast to find the floor and calculates the rotation of the character during his movement
         /// </summary>
@@ -525,7 +525,7 @@ namespace RouteCreator
                 //gets initial raycast position
                 getPointOnPath(routeData.lineRendererPath, percent, routeData.straightOrCurved)
                 //lift the ray by this amount
-                + (Vector3.up) * _rayCastMaxLenght, -Vector3.up, out hit, rayLength, _groundLayerMask))
+                + (Vector3.up) * _rayCastStartHeight, -Vector3.up, out hit, rayLength, _groundLayerMask))
             {
                 //found hit
                 floorPosition = hit.point;
@@ -540,12 +540,12 @@ namespace RouteCreator
                     _isHoldingToTurn = true;
                 }
 
-                _backwwardsToggle = routeData.nodes[_currentNode].backwards ? -1 : 1;
+                _backwardsToggle = routeData.nodes[_currentNode].backwards ? -1 : 1;
 
                 Vector3 fixedDirection = Vector3.Normalize(floorPosition - _character.transform.position);
                 fixedDirection = _isHoldingToTurn ? Vector3.Normalize(floorPosition - _turnHoldingPoint) : Vector3.Normalize(floorPosition - _character.transform.position);
                 // Backward nodes invert the direction so the character faces away from its motion.
-                fixedDirection *= _backwwardsToggle; //forward
+                fixedDirection *= _backwardsToggle; //forward
 
                 //angle between characters current rot and floor normal at characters current position
                 float angleBetweenTwoQuaternion = Quaternion.Angle(_character.transform.rotation, Quaternion.LookRotation(fixedDirection, _character.transform.up));
@@ -896,13 +896,13 @@ namespace RouteCreator
             // returns percent of found nearest point
             float percent = iTween.getPathPointPercent(routeData.lineRendererPath, nearestPathPoint);
 
-            float i = 0f;
+            float runningSum = 0f;
             List<float> prctRunningSum = new List<float>(); //running sum of all nodes percentages
 
             _routePartialPercents.ToList().ForEach(percentage =>
             {
-                i += percentage;
-                prctRunningSum.Add(i);
+                runningSum += percentage;
+                prctRunningSum.Add(runningSum);
             });
             //calculates the neighbor nodes of a point (2 nodes of control path, inside of which the clciked point is)
 
@@ -996,7 +996,7 @@ namespace RouteCreator
         /// of the character. 
         /// turns future lighting set false
         /// </summary>
-        public void allNodesLigthsAndBackwardsFalse()
+        public void allNodesLightsAndBackwardsFalse()
         {
             routeData.nodes.ForEach(node =>
             {

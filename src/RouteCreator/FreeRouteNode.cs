@@ -257,9 +257,8 @@ namespace RouteCreator
         public bool isInnerNode()
         {
             int belongingRouteSize = _frManager.getFrcFromRouteId(belongingRouteId).routeData.nodes.Count();
-            int nId = id;
             // Example: a route of 5 nodes has inner ids 1 to 3.
-            return nId != (belongingRouteSize - 1) && nId != 0;
+            return id != (belongingRouteSize - 1) && id != 0;
         }
 
         public bool isTheFirst()

@@ -108,7 +108,7 @@ namespace RouteCreator
             }
         }
 
-        public string getEntitiy(string routeName)
+        public string getEntity(string routeName)
         {
             return _freeRoutes[routeName].routeData.prefab;
         }
@@ -161,7 +161,7 @@ namespace RouteCreator
             return _freeRoutes[routeName].routeData.initialSpeed;
         }
 
-        public void setInititalSpeed(string routeName, float initSpeed)
+        public void setInitialSpeed(string routeName, float initSpeed)
         {
             _freeRoutes[routeName].routeData.initialSpeed = initSpeed;
         }
@@ -233,13 +233,11 @@ namespace RouteCreator
 
         public void setLoop(string routeName, bool loop)
         {
-            int nodeNumber = _freeRoutes[routeName]._currentNode;
             _freeRoutes[routeName].routeData.loop = loop;      
         }
 
         public void resetRoute(string routeName)
         {
-            int nodeNumber = _freeRoutes[routeName]._currentNode;
             _freeRoutes[routeName].resetRoute();
         }
 

@@ -72,7 +72,7 @@ namespace BraveTia.Machine
             var key = routeName + "entity";
             MainThread.Execute(() =>
             {
-                return _freeRouteRuntimeManager.getEntitiy(routeName);
+                return _freeRouteRuntimeManager.getEntity(routeName);
             }, key);
             var result = (string)MainThread.GetValue(key);
             Stack.Push(result);
@@ -164,7 +164,7 @@ namespace BraveTia.Machine
 
             MainThread.Execute(() =>
             {
-                _freeRouteRuntimeManager.setInititalSpeed(routeName, initialSpeed);
+                _freeRouteRuntimeManager.setInitialSpeed(routeName, initialSpeed);
             });
         }
 
