@@ -45,7 +45,7 @@ public class ServicesTests
         Engine.RunSeconds(1.1f);
         Assert.Equal(50, scene.FpsCounter.CurrentFps);
 
-        scene.Input.Press(458);
+        scene.Input.Press(InputService.FPSCounter);
         Engine.RunFrame();
         Assert.Equal(new[] { "50 FPS", "50 Min", "52 Max", "51 Average" }, GUILayout.Drawn.ToArray());
 
@@ -58,7 +58,7 @@ public class ServicesTests
         float average = float.Parse(Overlay("Average").Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
         Assert.InRange(average, 26f, 49f);
 
-        scene.Input.Press(458);
+        scene.Input.Press(InputService.FPSCounter);
         Engine.RunFrame();
         Assert.Null(Overlay("FPS"));
     }

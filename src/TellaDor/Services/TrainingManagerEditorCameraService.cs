@@ -176,14 +176,14 @@ public class TrainingManagerEditorCameraService : IAWSCameraService, ISceneServi
         this.isCameraAdded = !this.isCameraAdded;
     }
 
-    public void UpdateCameraPosition(Vector3 vector3)
+    public void UpdateCameraPosition(Vector3 position)
     {
         // Moves the camera object directly; this needs InitializeInScene to have run so
         // _mainCamera is set.
-        _mainCamera.transform.position = vector3;
+        _mainCamera.transform.position = position;
     }
 
-    public void OnBreathalyerLevel(BreathalyzerLevel level)
+    public void OnBreathalyzerLevel(BreathalyzerLevel level)
     {
     }
 
@@ -191,7 +191,7 @@ public class TrainingManagerEditorCameraService : IAWSCameraService, ISceneServi
     {
     }
 
-    public void OnNextBreathalyerLevel(bool nextLevel)
+    public void OnNextBreathalyzerLevel(bool nextLevel)
     {
     }
 

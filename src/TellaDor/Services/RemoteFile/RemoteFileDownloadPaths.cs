@@ -11,12 +11,12 @@ namespace TellaDor.Services.RemoteFile
         /// Classifies a path by substring, so a name containing both bases sets both properties. A
         /// later match overwrites an earlier one. A null argument throws.
         /// </summary>
-        public void AddPath(string s)
+        public void AddPath(string path)
         {
-            if (s.Contains(RemoteFileConstants.REPLAY_FILE_BASE))
-                ReplayPath = s;
-            if (s.Contains(RemoteFileConstants.TELEMETRY_FILE_BASE))
-                TelemetryPath = s;
+            if (path.Contains(RemoteFileConstants.REPLAY_FILE_BASE))
+                ReplayPath = path;
+            if (path.Contains(RemoteFileConstants.TELEMETRY_FILE_BASE))
+                TelemetryPath = path;
         }
     }
 }

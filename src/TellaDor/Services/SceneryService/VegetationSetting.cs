@@ -69,9 +69,9 @@ namespace TellaDor.Services.SceneryService
                 _id = _intensity.ToString();
             }
 
-            public VegetationKey(EnvironmentParams.TIntensity daytime)
+            public VegetationKey(EnvironmentParams.TIntensity intensity)
             {
-                ChangeKey(daytime);
+                ChangeKey(intensity);
             }
 
             public string Id => _id;

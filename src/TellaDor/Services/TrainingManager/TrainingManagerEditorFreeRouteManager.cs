@@ -79,11 +79,11 @@ namespace TellaDor.Services.TrainingManager
         public void Initialize()
         {
             // Layer masks are bit flags, 1 << layerIndex. For example, layer 8 gives 256.
-            int _ground = 1 << LayerMask.NameToLayer("P_Ground");
-            int _sandTerrain = 1 << LayerMask.NameToLayer("P_SandTerrain");
-            int _groundTerrain = 1 << LayerMask.NameToLayer("P_GroundTerrain");
+            int ground = 1 << LayerMask.NameToLayer("P_Ground");
+            int sandTerrain = 1 << LayerMask.NameToLayer("P_SandTerrain");
+            int groundTerrain = 1 << LayerMask.NameToLayer("P_GroundTerrain");
 
-            groundLayerMask = _ground | _sandTerrain | _groundTerrain;
+            groundLayerMask = ground | sandTerrain | groundTerrain;
             
             for (int i = 0; i < _freeRoutes.Count; i++)
             {
@@ -113,15 +113,15 @@ namespace TellaDor.Services.TrainingManager
         
         public void createFreeRoute(Vector3 initPos)
         {
-            FreeRouteController _freeRoute = _freeRouteFactory.Create(initPos);
+            FreeRouteController freeRoute = _freeRouteFactory.Create(initPos);
             
-            _freeRoute.InitCreatedFromFactoryFreeRoute(initPos);
+            freeRoute.InitCreatedFromFactoryFreeRoute(initPos);
 
-            _freeRoutes.Add(_freeRoute);
+            _freeRoutes.Add(freeRoute);
          
             // The factory-built route is expected to already contain its first node at index 0.
-            _freeRoute.routeData.nodes[0].setNodeSprites();
-            _freeRoute.routeData.nodes[0].moveUp();
+            freeRoute.routeData.nodes[0].setNodeSprites();
+            freeRoute.routeData.nodes[0].moveUp();
         }
 
         public void deleteFreeRouteNode(FreeRouteController fr, FreeRouteNode node)
@@ -140,14 +140,14 @@ namespace TellaDor.Services.TrainingManager
         /// </summary>
         public int getAvailableRouteId()
         {
-            List<int> notVailbaleIds = new List<int>();
-            _freeRoutes.ForEach(route => {notVailbaleIds.Add(route.routeData.id);});
+            List<int> usedIds = new List<int>();
+            _freeRoutes.ForEach(route => {usedIds.Add(route.routeData.id);});
             int id = -1;
             do
             {
                 id++;
             }
-            while (notVailbaleIds.Contains(id));
+            while (usedIds.Contains(id));
             return id;
         }
 
@@ -367,8 +367,7 @@ namespace TellaDor.Services.TrainingManager
         {
             // This recomputes the route id for every route checked. It returns null when no node
             // is selected, because the id -1 never matches.
-            FreeRouteController frc = _freeRoutes.Find(route => route.routeData.id == getRouteIdFromSelectedNode());
-            return frc;
+            return _freeRoutes.Find(route => route.routeData.id == getRouteIdFromSelectedNode());
         }
 
         public void setRouteName(FreeRouteController frc, string name)
@@ -447,14 +446,14 @@ namespace TellaDor.Services.TrainingManager
 
         public void setMaxSpeed(FreeRouteController frc, float speed)
         {
-            int idAfter = getNodeIdFromSelectedNode();
-            frc.setMaxSpeed(idAfter, speed);
+            int id = getNodeIdFromSelectedNode();
+            frc.setMaxSpeed(id, speed);
             if(!_selectedNode.isTheLast())
             {
-                idAfter++;
-                for(; idAfter < frc.routeData.nodes.Count() && frc.routeData.nodes[idAfter].isPasiveNode; idAfter++)
+                id++;
+                for(; id < frc.routeData.nodes.Count() && frc.routeData.nodes[id].isPasiveNode; id++)
                 {
-                    frc.setMaxSpeed(idAfter, speed);
+                    frc.setMaxSpeed(id, speed);
                 }
             }
         }
