@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The free-route editor (jobs D4–D11) through the example's editor scene: routes made by clicks on the
+/// The free-route editor through the example's editor scene: routes made by clicks on the
 /// ground, nodes and lines clicked as Unity's event system would, the dialog's buttons pressed.
 /// </summary>
 public class FreeRouteEditorTests
@@ -48,7 +48,7 @@ public class FreeRouteEditorTests
     }
 
     [Fact]
-    public void D4_ClicksCreateARoute_ClosedWithLineSpritesAndMarkers()
+    public void ClicksCreateARoute_ClosedWithLineSpritesAndMarkers()
     {
         FreeRouteEditorScene scene = Editor();
         // Sand is ground too: the markers are lifted along its normal.
@@ -93,7 +93,7 @@ public class FreeRouteEditorTests
     }
 
     [Fact]
-    public void D5_ClickOnTheLine_InsertsAPassiveNodeBetweenItsNeighbours_AndRenamesTheNodesAfterIt()
+    public void ClickOnTheLine_InsertsAPassiveNodeBetweenItsNeighbours_AndRenamesTheNodesAfterIt()
     {
         FreeRouteEditorScene scene = Editor();
         FreeRouteController route = scene.CreateRoute(Clicks);
@@ -127,7 +127,7 @@ public class FreeRouteEditorTests
     }
 
     [Fact]
-    public void D6_ClickOnANode_OpensTheEditPanelAtTheCursor_AndADragIsCommittedOnMouseUp()
+    public void ClickOnANode_OpensTheEditPanelAtTheCursor_AndADragIsCommittedOnMouseUp()
     {
         FreeRouteEditorScene scene = Editor();
         FreeRouteController route = scene.CreateRoute(Clicks);
@@ -163,7 +163,7 @@ public class FreeRouteEditorTests
     }
 
     [Fact]
-    public void D7_EditingTheSelectedNode_SetsItsAndItsRoutesSettings()
+    public void EditingTheSelectedNode_SetsItsAndItsRoutesSettings()
     {
         FreeRouteEditorScene scene = Editor();
         FreeRouteController route = scene.CreateRoute(Clicks);
@@ -255,7 +255,7 @@ public class FreeRouteEditorTests
     }
 
     [Fact]
-    public void D8_DeletingARoute_AfterConfirming_RemovesItsCharacterNodesAndLineOnly()
+    public void DeletingARoute_AfterConfirming_RemovesItsCharacterNodesAndLineOnly()
     {
         FreeRouteEditorScene scene = Editor();
         FreeRouteController a = scene.CreateRoute(Clicks);
@@ -287,7 +287,7 @@ public class FreeRouteEditorTests
     }
 
     [Fact]
-    public void D9_SavingScripts_WritesARoutesScript_AndAddsItToTheExerciseOnce()
+    public void SavingScripts_WritesARoutesScript_AndAddsItToTheExerciseOnce()
     {
         FreeRouteEditorScene scene = Editor();
         FreeRouteController route = scene.CreateRoute(Clicks);
@@ -321,7 +321,7 @@ public class FreeRouteEditorTests
     }
 
     [Fact]
-    public void D10_ASavedExercise_IsRebuiltInTheEditor()
+    public void ASavedExercise_IsRebuiltInTheEditor()
     {
         FreeRouteEditorScene scene = Editor();
         FreeRouteController route = scene.CreateRoute(Clicks);
@@ -346,7 +346,7 @@ public class FreeRouteEditorTests
     }
 
     [Fact]
-    public void D11_PlayingAllRoutes_MovesEachCharacterAlongItsRoute()
+    public void PlayingAllRoutes_MovesEachCharacterAlongItsRoute()
     {
         FreeRouteEditorScene scene = Editor();
         FreeRouteController a = scene.CreateRoute(Clicks);

@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Free routes in simulation mode (jobs D1–D3), through the example's scene: an exercise's routes are
+/// Free routes in simulation mode, through the example's scene: an exercise's routes are
 /// rebuilt by the runtime manager on the ground and played.
 /// </summary>
 public class FreeRouteTests

@@ -66,7 +66,7 @@ public class RouteCreatorTests
     }
 
     [Fact]
-    public void C1_RouteAcrossTwoLanesIsCutAtAMiddlePointOpensTheEditPanelAndIsRebuilt()
+    public void RouteAcrossTwoLanesIsCutAtAMiddlePointOpensTheEditPanelAndIsRebuilt()
     {
         MakeRoute();
 
@@ -100,7 +100,7 @@ public class RouteCreatorTests
     }
 
     [Fact]
-    public void C2_NearestPointOfTheRoute()
+    public void NearestPointOfTheRoute()
     {
         MakeRoute();
 

@@ -13,7 +13,7 @@ using static Example.ScriptMachineScene;
 namespace Tests
 {
     /// <summary>
-    /// The script commands (E1–E11) and variables (E12), run by the machine of the example's scene.
+    /// The script commands and variables, run by the machine of the example's scene.
     /// </summary>
     public class ScriptMachineTests
     {

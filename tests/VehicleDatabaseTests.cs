@@ -16,7 +16,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A1_CollectionsCreateDuplicateFindRemoveAndCast()
+        public void CollectionsCreateDuplicateFindRemoveAndCast()
         {
             UserData data = VehicleDatabaseScene.CreateUserData();
 
@@ -44,7 +44,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A2_UserVehicleHelperReadsTheVehicleItsTrailersAndItsSlots()
+        public void UserVehicleHelperReadsTheVehicleItsTrailersAndItsSlots()
         {
             UserData data = VehicleDatabaseScene.CreateUserData();
             UserVehicleHelper helper = new UserVehicleHelper();
@@ -78,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A3_MenuKeysAreTheConstantsOfMenuKey()
+        public void MenuKeysAreTheConstantsOfMenuKey()
         {
             var keys = VehicleDatabaseHelper.GetAllMenuKeys();
 
