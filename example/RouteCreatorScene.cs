@@ -215,13 +215,13 @@ namespace Example
         }
 
         /// <summary>The marker's UI: a blank image whose click reaches the leaf.</summary>
-        private static void AddMarker(Leaf leaf, string sprite)
+        private static void AddMarker(Leaf leaf, string spriteName)
         {
             GameObject go = Child(leaf, "LeafUI");
             var ui = go.AddComponent<LeafUI>();
             ui.image = go.AddComponent<Image>();
-            ui.sprite = ui.normal = Sprite.Create(sprite);
-            ui.hover = Sprite.Create(sprite + "Hover");
+            ui.sprite = ui.normal = Sprite.Create(spriteName);
+            ui.hover = Sprite.Create(spriteName + "Hover");
             Inspector.Set(ui, "onClick", Event(leaf.OnClick));
             Inspector.Set(leaf, "ui", ui);
         }

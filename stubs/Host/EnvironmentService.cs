@@ -1,5 +1,5 @@
 // Stand-in for the simulator's environment service (weather, daytime, visibility): the host applies
-// a configuration, it is kept and OnEnvConfiguration is raised.
+// a configuration and OnEnvConfiguration is raised with it.
 using TellaDor.Services.EnvironmentService;
 
 namespace Host
